@@ -1,0 +1,17 @@
+using MvvmCross;
+using TorriRen.Core.Models;
+using System;
+using System.Collections.Generic;
+
+namespace TorriRen.UI.Views.GoogleMaps
+{
+    [Preserve(AllMembers = true)]
+    public class MapPolygon
+    {
+        public Guid Id { get; set; }
+
+        public IEnumerable<GeoPosition> Points { get; set; }
+
+        public string Title { get; set; }
+    }
+}
