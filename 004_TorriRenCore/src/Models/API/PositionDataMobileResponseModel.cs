@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System;
 using System.Drawing;
-using System.Drawing.Text;
 
 namespace TorriRen.Core.Models.API
 {

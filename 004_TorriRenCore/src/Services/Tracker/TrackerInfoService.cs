@@ -169,7 +169,7 @@ namespace TorriRen.Core.Services.Tracker
                     // The time of day in date is dropped; the request covers midnight to the next
                     // midnight.
                     response = await _apiService.GetTripsAsync(trackerId, date.Date, date.Date.AddDays(1),
-                        isVehicle ? TripCalculationMode.Vehicle : TripCalculationMode.Person, true, minDurationForTrip);
+                        isVehicle ? TripCalculationMode.Driving : TripCalculationMode.Working, true, minDurationForTrip);
                 }
                 catch (Exception e)
                 {
@@ -199,7 +199,7 @@ namespace TorriRen.Core.Services.Tracker
                         else
                             items.Add(GetRuntimeViewModel(trip));
                     }
-                    else if (trip.TripType == TripStatus.StandingOutside)
+                    else if (trip.TripType == TripStatus.Staying)
                     {
                         items.Add(GetStayingViewModel(trip));
                     }

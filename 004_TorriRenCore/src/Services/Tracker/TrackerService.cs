@@ -220,7 +220,7 @@ namespace TorriRen.Core.Services.Tracker
                 yield break;
             }
 
-            foreach (MapViewModel view in cachedData.MapViews)
+            foreach (var view in cachedData.MapViews)
             {
                 yield return new MapViewItemViewModel(view);
             }

@@ -14,19 +14,19 @@ namespace TorriRen.Core.Services.UserAuth
 
         /// <summary>
         /// pickerFunc receives the candidate names and returns the chosen one; the tuple also
-        /// carries the company name that was signed into.
+        /// carries the error message when signing in failed.
         /// </summary>
-        Task<(bool Success, string LoggedInCompanyName)> LogInAsync(string login, string password, bool permanentLogin, Func<IEnumerable<string>, Task<string>> pickerFunc);
+        Task<(bool Success, string ErrorMessage)> LogInAsync(string login, string password, bool permanentLogin, Func<IEnumerable<string>, Task<string>> pickerFunc);
 
         Task<bool> LogOutAsync();
 
-        Task<(bool Success, string DisplayMessage)> ResetPasswordAsync(string email);
+        Task<(bool Success, string ErrorMessage)> ResetPasswordAsync(string email);
 
         /// <summary>
-        /// Uses the same picker contract as LogInAsync and returns the chosen domain with its
-        /// company name.
+        /// Uses the same picker contract as LogInAsync and returns the chosen domain, or an error
+        /// message.
         /// </summary>
-        Task<(string Domain, string CompanyName)> UpdateDomainAsync(Func<IEnumerable<string>, Task<string>> pickerFunc);
+        Task<(string SelectedDomain, string ErrorMessage)> UpdateDomainAsync(Func<IEnumerable<string>, Task<string>> pickerFunc);
 
         Task<ApiClientResponse<CredentialsValidationResult, string>> ValidateSavedCredentialsAsync();
     }

@@ -77,7 +77,7 @@ namespace TorriRen.Core.ViewModels.Main
 
                 // On Android, selection also raises Icon and Title changes so the menu row
                 // redraws; other platforms only get IsSelected.
-                if (OSType == IOSType.Android)
+                if (OSType == Models.Device.OSType.Android)
                 {
                     RaisePropertiesChanged(nameof(Icon), nameof(Title));
                 }

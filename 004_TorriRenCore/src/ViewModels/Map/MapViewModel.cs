@@ -1,6 +1,5 @@
 using MvvmCross;
 using TorriRen.Core.Adapters;
-using TorriRen.Core.Extensions;
 using TorriRen.Core.Helpers;
 using TorriRen.Core.Models;
 using TorriRen.Core.Services.Tracker;

@@ -1,9 +1,7 @@
 using MvvmCross;
 using TorriRen.Core.Adapters;
-using TorriRen.Core.Extensions;
 using TorriRen.Core.Helpers;
 using TorriRen.Core.Models.API;
-using TorriRen.Core.Models.API.Errors;
 using TorriRen.Core.Services.Tracker;
 using TorriRen.Core.Services.UserAuth;
 using TorriRen.Core.ViewModels.Map;
@@ -76,16 +74,16 @@ namespace TorriRen.Core.ViewModels.Settings
 
             // Tracker data belongs to the old domain, so it is cleared and initialised again
             // before the new domain is shown.
-            if (!string.IsNullOrEmpty(result.success))
+            if (!string.IsNullOrEmpty(result.SelectedDomain))
             {
                 await _trackerService.CleanUpAsync();
                 await _trackerService.InitAsync(true);
 
-                SelectedDomain = result.success;
+                SelectedDomain = result.SelectedDomain;
             }
-            else if (!string.IsNullOrEmpty(result.error))
+            else if (!string.IsNullOrEmpty(result.ErrorMessage))
             {
-                ShowError(string.Format(Resources["SettingsPageErrorCannotUpdateDomain"], result.error));
+                ShowError(string.Format(Resources["SettingsPageErrorCannotUpdateDomain"], result.ErrorMessage));
             }
 
             IsBusy = false;

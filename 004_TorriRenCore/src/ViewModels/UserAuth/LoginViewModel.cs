@@ -193,14 +193,14 @@ namespace TorriRen.Core.ViewModels.UserAuth
 			// The carried-over domain is dropped whether or not sign-in succeeds, so later
 			// attempts always offer the picker.
 			DevExpressDomain = null;
-			if (result.Authenticated)
+			if (result.Success)
 			{
 				_settingsAdapter.UpgradedFromDevExpress = true;
 				await NavigateAsync<MainViewModel>();
 			}
-			else if (!string.IsNullOrEmpty(result.Message))
+			else if (!string.IsNullOrEmpty(result.ErrorMessage))
 			{
-				ShowError(string.Format(Resources["LoginPageErrorCannotLogIn"], result.Message));
+				ShowError(string.Format(Resources["LoginPageErrorCannotLogIn"], result.ErrorMessage));
 			}
 
 			IsBusy = false;

@@ -1,5 +1,4 @@
 using MvvmCross;
-using Seldenor.HttpClient.Extensions.Constants;
 using TorriRen.Core.Adapters;
 using TorriRen.Core.Helpers;
 using TorriRen.Core.Models;
@@ -14,7 +13,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using Microsoft.Extensions.Logging;
 using TorriRen.Core.Models.Base;
-using TorriRen.Core.Extensions;
 
 namespace TorriRen.Core.ViewModels.Tracker.Trips
 {
