@@ -58,10 +58,10 @@ namespace Acr.UserDialogs
     public class OpenDialog
     {
         internal TaskCompletionSource<string> Completion = new TaskCompletionSource<string>();
-        public string Title { get; internal set; }
-        public string Message { get; internal set; }
-        public IReadOnlyList<string> Buttons { get; internal set; }
-        public string CancelText { get; internal set; }
+        public string Title { get; set; }
+        public string Message { get; set; }
+        public IReadOnlyList<string> Buttons { get; set; }
+        public string CancelText { get; set; }
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ namespace Acr.UserDialogs
             return Open(new OpenDialog { Title = config.Title, Message = config.Message, Buttons = new[] { ok }, CancelText = ok }, cancelToken);
         }
 
-        protected Task<string> Open(OpenDialog dialog, CancellationToken? cancelToken)
+        public Task<string> Open(OpenDialog dialog, CancellationToken? cancelToken)
         {
             Change(() => _dialogs.Add(dialog));
             cancelToken?.Register(() => Close(dialog, dialog.CancelText));
