@@ -7,7 +7,6 @@ using Seldenor.Fonts;
 namespace TorriRen.UI.Resources {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	[MvvmCross.Preserve(AllMembers = true)]
-	[XamlFilePath("Resources/Fonts.xaml")]
 	public partial class Fonts : ResourceDictionary {
 		public Fonts() {
 			// Loads the entries from Fonts.xaml; without this call the dictionary stays empty.

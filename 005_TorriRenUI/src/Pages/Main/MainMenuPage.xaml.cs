@@ -1,17 +1,13 @@
 using MvvmCross;
 using MvvmCross.Forms.Presenters.Attributes;
 using MvvmCross.Forms.Views;
-using TorriRen.Core.Enums;
 using TorriRen.Core.Localization;
-using TorriRen.Core.ViewModels.Calculator;
 using TorriRen.Core.ViewModels.Main;
 using TorriRen.Core.ViewModels.Settings;
-using TorriRen.Core.ViewModels.Stopwatch;
 using TorriRen.UI.ValueConverters;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace TorriRen.UI.Pages.Main

@@ -79,7 +79,7 @@ namespace TorriRen.UI.Pages.Map {
             }
             if ((e.PropertyName == "SelectedPosition")) {
                 if (this._isMapRendered) {
-                    this.mapView.OpenPosition(new Views.GoogleMaps.CameraMoveRequest(this.ViewModel.SelectedPosition));
+                    this.mapView.OpenPosition(new Views.GoogleMaps.CameraMoveRequest(this.ViewModel.SelectedPosition, this.mapView.Zoom));
                 }
                 return;
             }

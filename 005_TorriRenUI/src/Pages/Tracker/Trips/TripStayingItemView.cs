@@ -1,4 +1,3 @@
-using Seldenor.FormsKit.Controls;
 using FFImageLoading.Forms;
 using MvvmCross;
 using TorriRen.Core.ViewModels.Tracker.Trips;
