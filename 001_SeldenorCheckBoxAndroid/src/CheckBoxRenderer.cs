@@ -9,6 +9,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ColorStateList = Android.Content.Res.ColorStateList;
 
+[assembly: ExportRenderer(typeof(Seldenor.CheckBox.Core.CheckBox), typeof(Seldenor.CheckBox.Android.CheckBoxRenderer))]
+
 namespace Seldenor.CheckBox.Android
 {
     using CheckBox = Seldenor.CheckBox.Core.CheckBox;

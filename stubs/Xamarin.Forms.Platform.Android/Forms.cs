@@ -13,8 +13,10 @@ using Android.Content;
 using Android.OS;
 using Xamarin.Forms.Internals;
 
-namespace Xamarin.Forms.Platform.Android
+namespace Xamarin.Forms
 {
+    using Xamarin.Forms.Platform.Android;
+
     public static class Forms
     {
         public static bool IsInitialized { get; private set; }
@@ -34,7 +36,10 @@ namespace Xamarin.Forms.Platform.Android
             IsInitialized = true;
         }
     }
+}
 
+namespace Xamarin.Forms.Platform.Android
+{
     /// <summary>Runs the Forms application in the activity: start, sleep and resume, the main page's Appearing, and Back.</summary>
     public class FormsAppCompatActivity : Activity
     {

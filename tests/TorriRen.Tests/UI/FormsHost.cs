@@ -28,7 +28,7 @@ namespace TorriRen.Tests.UI
 		{
 			var context = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(null);
-			Xamarin.Forms.Platform.Android.Forms.Init(s_activity, null);
+			Xamarin.Forms.Forms.Init(s_activity, null);
 			SynchronizationContext.SetSynchronizationContext(context);
 		}
 

@@ -421,7 +421,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                     // Unknown map types leave the current setting unchanged.
                     default:
                         return;
-                    case MapType.Standard:
+                    case MapType.Normal:
                         nativeMap.MapType = GoogleMap.MapTypeNormal;
                         break;
                     case MapType.Satellite:

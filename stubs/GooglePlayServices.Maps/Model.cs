@@ -1,0 +1,197 @@
+// Stand-in for Xamarin.GooglePlayServices.Maps (not served here): the map model objects, kept plainly on the GoogleMap stand-in.
+using System.Collections.Generic;
+using System.Linq;
+using Android.Graphics;
+
+namespace Android.Gms.Maps.Model
+{
+    public class LatLng : Java.Lang.Object
+    {
+        public LatLng(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; }
+        public double Longitude { get; }
+
+        public override string ToString() => $"{Latitude:0.######},{Longitude:0.######}";
+    }
+
+    public class CameraPosition : Java.Lang.Object
+    {
+        public CameraPosition(LatLng target, float zoom, float tilt, float bearing)
+        {
+            Target = target;
+            Zoom = zoom;
+            Tilt = tilt;
+            Bearing = bearing;
+        }
+
+        public LatLng Target { get; }
+        public float Zoom { get; }
+        public float Tilt { get; }
+        public float Bearing { get; }
+    }
+
+    /// <summary>What a marker shows as its icon: the bitmap's size, and for drawn icons their text (e.g. a cluster's count).</summary>
+    public class BitmapDescriptor : Java.Lang.Object
+    {
+        public BitmapDescriptor(int width, int height, string text = null)
+        {
+            Width = width;
+            Height = height;
+            Text = text;
+        }
+
+        public int Width { get; }
+        public int Height { get; }
+        public string Text { get; }
+
+        public override string ToString() => Text ?? $"{Width}x{Height}";
+    }
+
+    public static class BitmapDescriptorFactory
+    {
+        /// <summary>Copies what the map needs from the bitmap, so the bitmap may be disposed afterwards.</summary>
+        public static BitmapDescriptor FromBitmap(Bitmap image) => new BitmapDescriptor(image.Width, image.Height);
+    }
+
+    public class MarkerOptions : Java.Lang.Object
+    {
+        public LatLng Position { get; private set; }
+        public string Title { get; private set; }
+        public string Snippet { get; private set; }
+        public BitmapDescriptor Icon { get; private set; }
+
+        public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
+        public MarkerOptions SetTitle(string title) { Title = title; return this; }
+        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
+        public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
+    }
+
+    public class Marker : Java.Lang.Object
+    {
+        private readonly GoogleMap _map;
+
+        internal Marker(GoogleMap map, string id, MarkerOptions options)
+        {
+            _map = map;
+            Id = id;
+            Position = options.Position;
+            Title = options.Title;
+            Snippet = options.Snippet;
+            Icon = options.Icon;
+        }
+
+        public string Id { get; }
+        public LatLng Position { get; }
+        public string Title { get; }
+        public string Snippet { get; }
+        public BitmapDescriptor Icon { get; }
+        public bool IsInfoWindowShown { get; internal set; }
+
+        /// <summary>Shows this marker's info window (one at a time on a map); a marker without text or off the map has none.</summary>
+        public void ShowInfoWindow()
+        {
+            if (!_map.Markers.Contains(this) || (string.IsNullOrEmpty(Title) && string.IsNullOrEmpty(Snippet)))
+            {
+                return;
+            }
+
+            foreach (var marker in _map.Markers)
+            {
+                marker.IsInfoWindowShown = marker == this;
+            }
+        }
+
+        public void HideInfoWindow() => IsInfoWindowShown = false;
+
+        public void Remove()
+        {
+            IsInfoWindowShown = false;
+            _map.Remove(this);
+        }
+    }
+
+    public class PolygonOptions : Java.Lang.Object
+    {
+        internal List<LatLng> Points { get; } = new List<LatLng>();
+        internal bool IsClickable { get; private set; }
+        internal int FillColor { get; private set; }
+        internal int StrokeColor { get; private set; }
+        internal float StrokeWidth { get; private set; }
+
+        public PolygonOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
+        public PolygonOptions AddAll(Java.Lang.IIterable points) { Points.AddRange(points.Cast<LatLng>()); return this; }
+        public PolygonOptions InvokeFillColor(int color) { FillColor = color; return this; }
+        public PolygonOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
+        public PolygonOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
+    }
+
+    public class Polygon : Java.Lang.Object
+    {
+        private readonly GoogleMap _map;
+
+        internal Polygon(GoogleMap map, string id, PolygonOptions options)
+        {
+            _map = map;
+            Id = id;
+            Points = options.Points.ToList();
+            Clickable = options.IsClickable;
+            FillColor = options.FillColor;
+            StrokeColor = options.StrokeColor;
+            StrokeWidth = options.StrokeWidth;
+        }
+
+        public string Id { get; }
+        public IList<LatLng> Points { get; }
+        public bool Clickable { get; }
+        public int FillColor { get; }
+        public int StrokeColor { get; }
+        public float StrokeWidth { get; }
+
+        public void Remove() => _map.Remove(this);
+    }
+
+    public class PolylineOptions : Java.Lang.Object
+    {
+        internal List<LatLng> Points { get; } = new List<LatLng>();
+        internal bool IsClickable { get; private set; }
+        internal bool IsGeodesic { get; private set; }
+        internal int Color { get; private set; }
+        internal float Width { get; private set; }
+
+        public PolylineOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
+        public PolylineOptions AddAll(Java.Lang.IIterable points) { Points.AddRange(points.Cast<LatLng>()); return this; }
+        public PolylineOptions InvokeColor(int color) { Color = color; return this; }
+        public PolylineOptions Geodesic(bool geodesic) { IsGeodesic = geodesic; return this; }
+        public PolylineOptions InvokeWidth(float width) { Width = width; return this; }
+    }
+
+    public class Polyline : Java.Lang.Object
+    {
+        private readonly GoogleMap _map;
+
+        internal Polyline(GoogleMap map, string id, PolylineOptions options)
+        {
+            _map = map;
+            Id = id;
+            Points = options.Points.ToList();
+            Clickable = options.IsClickable;
+            Geodesic = options.IsGeodesic;
+            Color = options.Color;
+            Width = options.Width;
+        }
+
+        public string Id { get; }
+        public IList<LatLng> Points { get; }
+        public bool Clickable { get; }
+        public bool Geodesic { get; }
+        public int Color { get; }
+        public float Width { get; }
+
+        public void Remove() => _map.Remove(this);
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Android part of Xamarin.Essentials (the served netstandard library has no Platform class): Platform.Init.
+using Android.App;
+
+namespace Xamarin.Essentials
+{
+    public static class Platform
+    {
+        public static Application AppContext { get; private set; }
+
+        public static void Init(Application application)
+        {
+            AppContext = application;
+        }
+    }
+}
