@@ -101,7 +101,7 @@ namespace Com.Google.Maps.Android.Clustering
             while (left.Count > 0)
             {
                 var seed = Point(left[0]);
-                var near = left.Where(i => Math.Abs(Point(i).X - seed.X) <= ClusterSpanDp / 2 && Math.Abs(Point(i).Y - seed.Y) <= ClusterSpanDp / 2).ToList();
+                var near = left.Where(i => i == left[0] || Math.Abs(Point(i).X - seed.X) <= ClusterSpanDp / 2 && Math.Abs(Point(i).Y - seed.Y) <= ClusterSpanDp / 2).ToList();
                 var cluster = new StaticCluster(((IClusterItem)left[0]).Position);
                 foreach (var item in near)
                 {

@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android (not served here): the renderer bases, the renderer registry lookup and ExportRenderer.
 using System;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using Android.Content;
 using Android.Views;
 using AndroidX.SwipeRefreshLayout.Widget;
@@ -55,7 +54,8 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Creates the renderers registered with [assembly: ExportRenderer] for elements, as the platform does for what is on screen.</summary>
     public class Platform
     {
-        private static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> s_renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+        /// <summary>The element's renderer; setting it raises the element's PropertyChanged("Renderer"), which pages wait for.</summary>
+        public static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
 
         /// <summary>
         /// Puts the element on the platform (so Forms measures and lays it out) and attaches the
@@ -74,17 +74,9 @@ namespace Xamarin.Forms.Platform.Android
             return renderer;
         }
 
-        public static IVisualElementRenderer GetRenderer(VisualElement bindable) =>
-            s_renderers.TryGetValue(bindable, out var renderer) ? renderer : null;
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
 
-        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value)
-        {
-            s_renderers.Remove(bindable);
-            if (value != null)
-            {
-                s_renderers.Add(bindable, value);
-            }
-        }
+        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
     }
 
     public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
