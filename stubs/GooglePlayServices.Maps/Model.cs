@@ -115,19 +115,17 @@ namespace Android.Gms.Maps.Model
         }
     }
 
+    /// <summary>The points and the clickable flag are kept; colours and widths are not drawn here.</summary>
     public class PolygonOptions : Java.Lang.Object
     {
         internal List<LatLng> Points { get; } = new List<LatLng>();
         internal bool IsClickable { get; private set; }
-        internal int FillColor { get; private set; }
-        internal int StrokeColor { get; private set; }
-        internal float StrokeWidth { get; private set; }
 
         public PolygonOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
         public PolygonOptions AddAll(Java.Lang.IIterable points) { Points.AddRange(points.Cast<LatLng>()); return this; }
-        public PolygonOptions InvokeFillColor(int color) { FillColor = color; return this; }
-        public PolygonOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
-        public PolygonOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
+        public PolygonOptions InvokeFillColor(int color) => this;
+        public PolygonOptions InvokeStrokeColor(int color) => this;
+        public PolygonOptions InvokeStrokeWidth(float width) => this;
     }
 
     public class Polygon : Java.Lang.Object
@@ -140,34 +138,25 @@ namespace Android.Gms.Maps.Model
             Id = id;
             Points = options.Points.ToList();
             Clickable = options.IsClickable;
-            FillColor = options.FillColor;
-            StrokeColor = options.StrokeColor;
-            StrokeWidth = options.StrokeWidth;
         }
 
         public string Id { get; }
         public IList<LatLng> Points { get; }
         public bool Clickable { get; }
-        public int FillColor { get; }
-        public int StrokeColor { get; }
-        public float StrokeWidth { get; }
 
         public void Remove() => _map.Remove(this);
     }
 
+    /// <summary>The points are kept; colour, width and shape are not drawn here.</summary>
     public class PolylineOptions : Java.Lang.Object
     {
         internal List<LatLng> Points { get; } = new List<LatLng>();
-        internal bool IsClickable { get; private set; }
-        internal bool IsGeodesic { get; private set; }
-        internal int Color { get; private set; }
-        internal float Width { get; private set; }
 
-        public PolylineOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
+        public PolylineOptions Clickable(bool clickable) => this;
         public PolylineOptions AddAll(Java.Lang.IIterable points) { Points.AddRange(points.Cast<LatLng>()); return this; }
-        public PolylineOptions InvokeColor(int color) { Color = color; return this; }
-        public PolylineOptions Geodesic(bool geodesic) { IsGeodesic = geodesic; return this; }
-        public PolylineOptions InvokeWidth(float width) { Width = width; return this; }
+        public PolylineOptions InvokeColor(int color) => this;
+        public PolylineOptions Geodesic(bool geodesic) => this;
+        public PolylineOptions InvokeWidth(float width) => this;
     }
 
     public class Polyline : Java.Lang.Object
@@ -179,18 +168,10 @@ namespace Android.Gms.Maps.Model
             _map = map;
             Id = id;
             Points = options.Points.ToList();
-            Clickable = options.IsClickable;
-            Geodesic = options.IsGeodesic;
-            Color = options.Color;
-            Width = options.Width;
         }
 
         public string Id { get; }
         public IList<LatLng> Points { get; }
-        public bool Clickable { get; }
-        public bool Geodesic { get; }
-        public int Color { get; }
-        public float Width { get; }
 
         public void Remove() => _map.Remove(this);
     }

@@ -17,15 +17,13 @@ namespace MvvmCross.Forms.Views
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			ViewModel?.ViewAppearing();
-			ViewModel?.ViewAppeared();
+			PageLifecycle.Appearing(ViewModel);
 		}
 
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			ViewModel?.ViewDisappearing();
-			ViewModel?.ViewDisappeared();
+			PageLifecycle.Disappearing(ViewModel);
 		}
 	}
 
@@ -42,15 +40,13 @@ namespace MvvmCross.Forms.Views
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			ViewModel?.ViewAppearing();
-			ViewModel?.ViewAppeared();
+			PageLifecycle.Appearing(ViewModel);
 		}
 
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			ViewModel?.ViewDisappearing();
-			ViewModel?.ViewDisappeared();
+			PageLifecycle.Disappearing(ViewModel);
 		}
 	}
 
@@ -67,15 +63,31 @@ namespace MvvmCross.Forms.Views
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			ViewModel?.ViewAppearing();
-			ViewModel?.ViewAppeared();
+			PageLifecycle.Appearing(ViewModel);
 		}
 
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			ViewModel?.ViewDisappearing();
-			ViewModel?.ViewDisappeared();
+			PageLifecycle.Disappearing(ViewModel);
+		}
+	}
+
+	/// <summary>
+	/// What every page hands its view model when it appears and disappears.
+	/// </summary>
+	static class PageLifecycle
+	{
+		public static void Appearing(IMvxViewModel viewModel)
+		{
+			viewModel?.ViewAppearing();
+			viewModel?.ViewAppeared();
+		}
+
+		public static void Disappearing(IMvxViewModel viewModel)
+		{
+			viewModel?.ViewDisappearing();
+			viewModel?.ViewDisappeared();
 		}
 	}
 }
