@@ -7,13 +7,7 @@ using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
 {
-    public enum MaskType
-    {
-        None,
-        Clear,
-        Black,
-        Gradient
-    }
+    public enum MaskType { }
 
     public class ToastConfig
     {
@@ -46,7 +40,7 @@ namespace Acr.UserDialogs
 
     public static class UserDialogs
     {
-        public static IUserDialogs Instance { get; set; }
+        public static IUserDialogs Instance { get; private set; }
 
         public static void Init(object application)
         {
@@ -65,8 +59,8 @@ namespace Acr.UserDialogs
     }
 
     /// <summary>
-    /// Keeps what is on screen: toasts (until dismissed), the loading text (null when hidden) and the
-    /// open dialogs (the first is on top). Changed fires and Version grows on every change.
+    /// Keeps what is on screen: toasts (until the phone has shown them), the loading text (null when
+    /// hidden) and the open dialogs (the first is on top).
     /// </summary>
     public class UserDialogsImplementation : IUserDialogs
     {
@@ -74,8 +68,6 @@ namespace Acr.UserDialogs
         private readonly List<string> _toasts = new List<string>();
         private readonly List<OpenDialog> _dialogs = new List<OpenDialog>();
 
-        public event EventHandler Changed;
-        public int Version { get; private set; }
         public string LoadingText { get; private set; }
 
         public IReadOnlyList<string> Toasts
@@ -91,24 +83,19 @@ namespace Acr.UserDialogs
         private void Change(Action action)
         {
             lock (_lock)
-            {
                 action();
-                Version++;
-            }
-            Changed?.Invoke(this, EventArgs.Empty);
         }
 
-        public virtual IDisposable Toast(ToastConfig cfg)
+        public IDisposable Toast(ToastConfig cfg)
         {
-            var text = cfg.Message;
-            Change(() => _toasts.Add(text));
-            return new Dismiss(() => Change(() => _toasts.Remove(text)));
+            Change(() => _toasts.Add(cfg.Message));
+            return null;
         }
 
         /// <summary>The phone calls this once it has shown the toasts.</summary>
         public void ClearToasts() => Change(() => _toasts.Clear());
 
-        public virtual Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
+        public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
         {
             var list = new List<string>(buttons ?? Array.Empty<string>());
             if (destructive != null)
@@ -118,10 +105,9 @@ namespace Acr.UserDialogs
             return Open(new OpenDialog { Title = title, Buttons = list, CancelText = cancel }, cancelToken);
         }
 
-        public virtual Task AlertAsync(AlertConfig config, CancellationToken? cancelToken = null)
+        public Task AlertAsync(AlertConfig config, CancellationToken? cancelToken = null)
         {
-            var ok = config.OkText ?? "OK";
-            return Open(new OpenDialog { Title = config.Title, Message = config.Message, Buttons = new[] { ok }, CancelText = ok }, cancelToken);
+            return Open(new OpenDialog { Title = config.Title, Message = config.Message, Buttons = new[] { config.OkText }, CancelText = config.OkText }, cancelToken);
         }
 
         public Task<string> Open(OpenDialog dialog, CancellationToken? cancelToken)
@@ -149,19 +135,8 @@ namespace Acr.UserDialogs
                 dialog.Completion.TrySetResult(result);
         }
 
-        public virtual void ShowLoading(string title = null, MaskType? maskType = null) => Change(() => LoadingText = title ?? "Loading...");
+        public void ShowLoading(string title = null, MaskType? maskType = null) => Change(() => LoadingText = title ?? "Loading...");
 
-        public virtual void HideLoading() => Change(() => LoadingText = null);
-
-        private sealed class Dismiss : IDisposable
-        {
-            private Action _action;
-            public Dismiss(Action action) => _action = action;
-            public void Dispose()
-            {
-                _action?.Invoke();
-                _action = null;
-            }
-        }
+        public void HideLoading() => Change(() => LoadingText = null);
     }
 }

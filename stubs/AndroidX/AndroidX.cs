@@ -5,10 +5,8 @@ using Android.Widget;
 
 namespace AndroidX.Core.Content
 {
-    /// <summary>Only the namespace is imported by the project; nothing in it is called.</summary>
-    public static class ContextCompat
-    {
-    }
+    // Only the namespace is imported by the project.
+    internal static class NamespaceMarker { }
 }
 
 namespace AndroidX.Core.Widget

@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using Acr.UserDialogs;
 using Android.App;
 using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Runtime;
 using Android.Widget;
 using Rg.Plugins.Popup.Services;
@@ -124,10 +125,12 @@ namespace Phone
 				Date(args);
 			else if (words[0] == "marker" || words[0] == "info")
 				Marker(words[0] == "info", Number(args));
+			else if (words[0] == "polygon")
+				Polygon(Number(args));
 			else if (words[0] == "drag")
 				Drag(args);
 			else if (words[0] != "screen" && words[0] != "pick")
-				Say("commands: type <entry> <text>, done <entry>, tap <text or name> [n], item <n>, pick <n>, menu, back, tab <n>, date <yyyy-MM-dd>, marker <n>, info <n>, drag <x> <y>, screen, quit");
+				Say("commands: type <entry> <text>, done <entry>, tap <text or name> [n], item <n>, pick <n>, menu, back, tab <n>, date <yyyy-MM-dd>, marker <n>, info <n>, polygon <n>, drag <x> <y>, screen, quit");
 		}
 
 		/// <summary>
@@ -264,18 +267,31 @@ namespace Phone
 				((IElementController)picker).SetValueFromRenderer(DatePicker.DateProperty, date);
 		}
 
+		static GoogleMap MapOnTop => OnScreen().OfType<VisualElement>().Select(s_display.Native).OfType<MapView>().FirstOrDefault()?.Map;
+
 		/// <summary>Taps marker n (or its open info window) on the native map on top.</summary>
 		static void Marker(bool infoWindow, int n)
 		{
-			var map = OnScreen().OfType<VisualElement>().Select(s_display.Native).OfType<MapView>().FirstOrDefault()?.Map;
-			if (map == null || n < 1 || n > map.Markers.Count)
+			var map = MapOnTop;
+			var markers = map == null ? new List<Marker>() : Screen.Markers(map);
+			if (n < 1 || n > markers.Count)
 				Say("no such marker");
 			else if (!infoWindow)
-				map.TapMarker(map.Markers[n - 1]);
-			else if (!map.Markers[n - 1].IsInfoWindowShown)
+				map.TapMarker(markers[n - 1]);
+			else if (!markers[n - 1].IsInfoWindowShown)
 				Say("that marker's info window is not open");
 			else
-				map.TapInfoWindow(map.Markers[n - 1]);
+				map.TapInfoWindow(markers[n - 1]);
+		}
+
+		/// <summary>Taps polygon n on the native map on top.</summary>
+		static void Polygon(int n)
+		{
+			var map = MapOnTop;
+			if (map == null || n < 1 || n > map.Polygons.Count)
+				Say("no such polygon");
+			else
+				map.TapPolygon(map.Polygons[n - 1]);
 		}
 
 		/// <summary>Drags the first view on top with a pan gesture (the splitter) by x, y.</summary>

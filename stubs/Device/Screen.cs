@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using Acr.UserDialogs;
 using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Widget;
 using OxyPlot.Axes;
 using OxyPlot.Series;
@@ -193,9 +194,10 @@ namespace Phone
 			var type = map.MapType == GoogleMap.MapTypeSatellite ? "satellite" : map.MapType == GoogleMap.MapTypeHybrid ? "hybrid" : "normal";
 			var camera = map.CameraPosition;
 			lines.Add($"{indent}map {size}: {type}, camera {camera.Target} zoom {Number(camera.Zoom)}");
-			for (var i = 0; i < map.Markers.Count; i++)
+			var markers = Markers(map);
+			for (var i = 0; i < markers.Count; i++)
 			{
-				var m = map.Markers[i];
+				var m = markers[i];
 				var words = new[] { m.Title, m.Snippet, "at" }.Where(s => !string.IsNullOrEmpty(s));
 				lines.Add($"{indent}  marker {i + 1}: {string.Join(" / ", words).Replace(" / at", " at")} {m.Position} icon {m.Icon}{(m.IsInfoWindowShown ? " (info window open)" : "")}");
 			}
@@ -204,6 +206,13 @@ namespace Phone
 			for (var i = 0; i < map.Polylines.Count; i++)
 				lines.Add($"{indent}  polyline {i + 1}: {map.Polylines[i].Points.Count} points, {map.Polylines[i].Points.FirstOrDefault()} to {map.Polylines[i].Points.LastOrDefault()}");
 		}
+
+		/// <summary>
+		/// The markers in a fixed order (by title, then position), since the map adds cluster and site
+		/// markers from separate callbacks; marker n means the n-th of these.
+		/// </summary>
+		public static IReadOnlyList<Marker> Markers(GoogleMap map) => map.Markers
+			.OrderBy(m => m.Title, StringComparer.Ordinal).ThenBy(m => m.Position.Latitude).ThenBy(m => m.Position.Longitude).ToList();
 
 		static void Chart(PlotView plot, List<string> lines, string indent)
 		{

@@ -3,10 +3,7 @@ using Xamarin.Forms;
 
 namespace FFImageLoading.Forms
 {
-	public interface ICacheKeyFactory
-	{
-		string GetKey(ImageSource imageSource, object bindingContext);
-	}
+	public interface ICacheKeyFactory { }
 
 	public class CachedImage : View
 	{

@@ -26,11 +26,10 @@ namespace Android.Gms.Maps
             Legacy
         }
 
-        /// <summary>Reports the Latest renderer to the callback at once; 0 is success.</summary>
-        public static int Initialize(Context context, Renderer preferredRenderer, IOnMapsSdkInitializedCallback callback)
+        /// <summary>Reports the Latest renderer to the callback at once.</summary>
+        public static void Initialize(Context context, Renderer preferredRenderer, IOnMapsSdkInitializedCallback callback)
         {
             callback?.OnMapsSdkInitialized(Renderer.Latest);
-            return 0;
         }
     }
 
@@ -75,10 +74,10 @@ namespace Android.Gms.Maps
     public static class CameraUpdateFactory
     {
         public static CameraUpdate NewLatLng(LatLng latLng) =>
-            new CameraUpdate(c => new CameraPosition(latLng, c.Zoom, c.Tilt, c.Bearing));
+            new CameraUpdate(c => new CameraPosition(latLng, c.Zoom, 0f, 0f));
 
         public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) =>
-            new CameraUpdate(c => new CameraPosition(latLng, zoom, c.Tilt, c.Bearing));
+            new CameraUpdate(c => new CameraPosition(latLng, zoom, 0f, 0f));
 
         public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) =>
             new CameraUpdate(c => cameraPosition);
@@ -95,9 +94,9 @@ namespace Android.Gms.Maps
         public interface IOnMarkerClickListener { bool OnMarkerClick(Marker marker); }
         public interface IOnCameraIdleListener { void OnCameraIdle(); }
         public interface IOnCameraMoveListener { void OnCameraMove(); }
-        public interface IOnMapClickListener { void OnMapClick(LatLng point); }
-        public interface IOnMapLongClickListener { void OnMapLongClick(LatLng point); }
-        public interface IOnMyLocationButtonClickListener { bool OnMyLocationButtonClick(); }
+        public interface IOnMapClickListener { }
+        public interface IOnMapLongClickListener { }
+        public interface IOnMyLocationButtonClickListener { }
 
         private readonly MapView _view;
         private readonly List<Marker> _markers = new List<Marker>();
@@ -109,9 +108,6 @@ namespace Android.Gms.Maps
         private IOnMarkerClickListener _markerClick;
         private IOnCameraIdleListener _cameraIdle;
         private IOnCameraMoveListener _cameraMove;
-        private IOnMapClickListener _mapClick;
-        private IOnMapLongClickListener _mapLongClick;
-        private IOnMyLocationButtonClickListener _myLocationButtonClick;
 
         internal GoogleMap(MapView view)
         {
@@ -133,13 +129,13 @@ namespace Android.Gms.Maps
         public void SetOnMarkerClickListener(IOnMarkerClickListener listener) => _markerClick = listener;
         public void SetOnCameraIdleListener(IOnCameraIdleListener listener) => _cameraIdle = listener;
         public void SetOnCameraMoveListener(IOnCameraMoveListener listener) => _cameraMove = listener;
-        public void SetOnMapClickListener(IOnMapClickListener listener) => _mapClick = listener;
-        public void SetOnMapLongClickListener(IOnMapLongClickListener listener) => _mapLongClick = listener;
-        public void SetOnMyLocationButtonClickListener(IOnMyLocationButtonClickListener listener) => _myLocationButtonClick = listener;
+        public void SetOnMapClickListener(IOnMapClickListener listener) { }
+        public void SetOnMapLongClickListener(IOnMapLongClickListener listener) { }
+        public void SetOnMyLocationButtonClickListener(IOnMyLocationButtonClickListener listener) { }
 
-        public Marker AddMarker(MarkerOptions options) => Add(_markers, new Marker(this, "m" + _nextId++, options));
+        public Marker AddMarker(MarkerOptions options) => Add(_markers, new Marker(this, options));
         public Polygon AddPolygon(PolygonOptions options) => Add(_polygons, new Polygon(this, "pg" + _nextId++, options));
-        public Polyline AddPolyline(PolylineOptions options) => Add(_polylines, new Polyline(this, "pl" + _nextId++, options));
+        public Polyline AddPolyline(PolylineOptions options) => Add(_polylines, new Polyline(this, options));
 
         internal void Remove(Marker marker) => _markers.Remove(marker);
         internal void Remove(Polygon polygon) => _polygons.Remove(polygon);
@@ -149,7 +145,7 @@ namespace Android.Gms.Maps
         public void MoveCamera(CameraUpdate update)
         {
             var position = update.Apply(CameraPosition);
-            CameraPosition = new CameraPosition(position.Target, Math.Clamp(position.Zoom, 2f, MaxZoomLevel), position.Tilt, position.Bearing);
+            CameraPosition = new CameraPosition(position.Target, Math.Clamp(position.Zoom, 2f, MaxZoomLevel), 0f, 0f);
             _cameraMove?.OnCameraMove();
             _view.Post(() => _cameraIdle?.OnCameraIdle());
         }

@@ -25,14 +25,10 @@ namespace Android.Gms.Maps.Model
         {
             Target = target;
             Zoom = zoom;
-            Tilt = tilt;
-            Bearing = bearing;
         }
 
         public LatLng Target { get; }
         public float Zoom { get; }
-        public float Tilt { get; }
-        public float Bearing { get; }
     }
 
     /// <summary>What a marker shows as its icon: the bitmap's size, and for drawn icons their text (e.g. a cluster's count).</summary>
@@ -75,17 +71,15 @@ namespace Android.Gms.Maps.Model
     {
         private readonly GoogleMap _map;
 
-        internal Marker(GoogleMap map, string id, MarkerOptions options)
+        internal Marker(GoogleMap map, MarkerOptions options)
         {
             _map = map;
-            Id = id;
             Position = options.Position;
             Title = options.Title;
             Snippet = options.Snippet;
             Icon = options.Icon;
         }
 
-        public string Id { get; }
         public LatLng Position { get; }
         public string Title { get; }
         public string Snippet { get; }
@@ -106,8 +100,6 @@ namespace Android.Gms.Maps.Model
             }
         }
 
-        public void HideInfoWindow() => IsInfoWindowShown = false;
-
         public void Remove()
         {
             IsInfoWindowShown = false;
@@ -115,7 +107,7 @@ namespace Android.Gms.Maps.Model
         }
     }
 
-    /// <summary>The points and the clickable flag are kept; colours and widths are not drawn here.</summary>
+    /// <summary>The points are kept; colours and widths are not drawn here.</summary>
     public class PolygonOptions : Java.Lang.Object
     {
         internal List<LatLng> Points { get; } = new List<LatLng>();
@@ -163,14 +155,12 @@ namespace Android.Gms.Maps.Model
     {
         private readonly GoogleMap _map;
 
-        internal Polyline(GoogleMap map, string id, PolylineOptions options)
+        internal Polyline(GoogleMap map, PolylineOptions options)
         {
             _map = map;
-            Id = id;
             Points = options.Points.ToList();
         }
 
-        public string Id { get; }
         public IList<LatLng> Points { get; }
 
         public void Remove() => _map.Remove(this);

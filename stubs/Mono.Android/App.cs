@@ -23,26 +23,18 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public sealed class ActivityAttribute : Attribute
     {
-        public string Icon { get; set; }
         public string Label { get; set; }
         public bool MainLauncher { get; set; }
-        public bool NoHistory { get; set; }
         public string Theme { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
 
     public class Application : Context
     {
         private static Context s_context;
 
-        public Application()
+        protected Application(IntPtr javaReference, JniHandleOwnership transfer)
         {
             s_context = this;
-        }
-
-        protected Application(IntPtr javaReference, JniHandleOwnership transfer) : this()
-        {
         }
 
         /// <summary>The application object, once one has been created.</summary>
@@ -106,25 +98,5 @@ namespace Android.App
         public void PerformStop() => OnStop();
 
         public void PerformDestroy() => OnDestroy();
-    }
-}
-
-namespace Android.Content.PM
-{
-    [Flags]
-    public enum ConfigChanges
-    {
-        Orientation = 0x80,
-        ScreenLayout = 0x100,
-        UiMode = 0x200,
-        ScreenSize = 0x400,
-        SmallestScreenSize = 0x800
-    }
-
-    public enum ScreenOrientation
-    {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Mono.Android (not served here): Context, its Resources with the display metrics, and ColorStateList.
-using System.Linq;
 using Android.Content.Res;
 using Android.Util;
 
@@ -15,7 +14,7 @@ namespace Android.Content.Res
 {
     public class Resources : Java.Lang.Object
     {
-        /// <summary>A 360 x 640 dp phone at density 2; the phone may change the metrics.</summary>
+        /// <summary>A 360 x 640 dp phone at density 2.</summary>
         public static Resources System { get; } = new Resources();
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { Density = 2f, WidthPixels = 720, HeightPixels = 1280 };
@@ -23,27 +22,8 @@ namespace Android.Content.Res
 
     public class ColorStateList : Java.Lang.Object
     {
-        private readonly int[][] _states;
-        private readonly int[] _colors;
-
         public ColorStateList(int[][] states, int[] colors)
         {
-            _states = states;
-            _colors = colors;
-        }
-
-        /// <summary>The colour of the first spec the state set matches (a negative id means "not in the set").</summary>
-        public int GetColorForState(int[] stateSet, int defaultColor)
-        {
-            for (int i = 0; i < _states.Length; i++)
-            {
-                if (_states[i].All(s => s < 0 ? !stateSet.Contains(-s) : stateSet.Contains(s)))
-                {
-                    return _colors[i];
-                }
-            }
-
-            return defaultColor;
         }
     }
 }

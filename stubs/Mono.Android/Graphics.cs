@@ -5,22 +5,14 @@ namespace Android.Graphics
 {
     public struct Color
     {
+        private readonly int _argb;
+
         public Color(int r, int g, int b, int a)
         {
-            R = (byte)r;
-            G = (byte)g;
-            B = (byte)b;
-            A = (byte)a;
+            _argb = (a << 24) | (r << 16) | (g << 8) | b;
         }
 
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
-        public byte A { get; }
-
-        public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-
-        public static implicit operator int(Color color) => color.ToArgb();
+        public static implicit operator int(Color color) => color._argb;
     }
 
     public class Paint : Java.Lang.Object
@@ -34,7 +26,7 @@ namespace Android.Graphics
             Argb8888
         }
 
-        private int[] _pixels;
+        private readonly int[] _pixels;
 
         private Bitmap(int width, int height)
         {
@@ -68,12 +60,6 @@ namespace Android.Graphics
         public int GetPixel(int x, int y) => _pixels[y * Width + x];
 
         public void SetPixel(int x, int y, int color) => _pixels[y * Width + x] = color;
-
-        protected override void Dispose(bool disposing)
-        {
-            _pixels = Array.Empty<int>();
-            base.Dispose(disposing);
-        }
     }
 
     public static class BitmapFactory

@@ -23,11 +23,6 @@ namespace Android.Views
 
         public IViewParent Parent { get; internal set; }
 
-        public int Left { get; private set; }
-        public int Top { get; private set; }
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
         /// <summary>Posts to the current SynchronizationContext (the phone's main thread), or runs inline when there is none.</summary>
         public bool Post(Action action)
         {
@@ -44,15 +39,7 @@ namespace Android.Views
             return true;
         }
 
-        public void Layout(int l, int t, int r, int b)
-        {
-            bool changed = l != Left || t != Top || r - l != Width || b - t != Height;
-            Left = l;
-            Top = t;
-            Width = r - l;
-            Height = b - t;
-            OnLayout(changed, l, t, r, b);
-        }
+        public void Layout(int l, int t, int r, int b) => OnLayout(true, l, t, r, b);
 
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
         {
@@ -135,7 +122,7 @@ namespace Android.Widget
                 }
 
                 _checked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
@@ -146,12 +133,6 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked)
-            {
-                IsChecked = isChecked;
-            }
-
-            public bool IsChecked { get; }
         }
     }
 

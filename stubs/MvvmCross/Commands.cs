@@ -25,8 +25,6 @@ namespace MvvmCross.Commands
 			if (CanExecute(parameter))
 				_execute();
 		}
-
-		public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 	}
 
 	/// <summary>
@@ -53,8 +51,6 @@ namespace MvvmCross.Commands
 			if (_canExecute?.Invoke(value) ?? true)
 				_execute(value);
 		}
-
-		public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
 		static T Convert(object parameter)
 		{

@@ -9,13 +9,8 @@ namespace MvvmCross.IoC
 	public interface IMvxIoCProvider
 	{
 		T Resolve<T>() where T : class;
-		object Resolve(Type type);
-		bool CanResolve<T>() where T : class;
-		bool CanResolve(Type type);
 		void RegisterSingleton<T>(T instance) where T : class;
 		void RegisterSingleton<T>(Func<T> factory) where T : class;
-		void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
-		void RegisterType(Type from, Type to);
 		object IoCConstruct(Type type);
 		T IoCConstruct<T>() where T : class;
 	}
@@ -30,7 +25,7 @@ namespace MvvmCross.IoC
 
 		public T Resolve<T>() where T : class => (T)Resolve(typeof(T));
 
-		public object Resolve(Type type)
+		object Resolve(Type type)
 		{
 			Func<object> resolver;
 			lock (_resolvers)
@@ -44,9 +39,7 @@ namespace MvvmCross.IoC
 			throw new InvalidOperationException($"{type.FullName} is not registered");
 		}
 
-		public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
-
-		public bool CanResolve(Type type)
+		bool CanResolve(Type type)
 		{
 			lock (_resolvers)
 			{
@@ -61,10 +54,6 @@ namespace MvvmCross.IoC
 			var lazy = new Lazy<T>(factory);
 			Register(typeof(T), () => lazy.Value);
 		}
-
-		public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom => RegisterType(typeof(TFrom), typeof(TTo));
-
-		public void RegisterType(Type from, Type to) => Register(from, () => IoCConstruct(to));
 
 		public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 

@@ -13,7 +13,6 @@ namespace MvvmCross
 	public sealed class PreserveAttribute : Attribute
 	{
 		public bool AllMembers;
-		public bool Conditional;
 	}
 }
 

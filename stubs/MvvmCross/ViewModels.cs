@@ -79,12 +79,9 @@ namespace MvvmCross.ViewModels
 	{
 		protected MvxNavigationViewModel(ILoggerFactory logFactory, IMvxNavigationService navigationService)
 		{
-			LoggerFactory = logFactory;
 			NavigationService = navigationService;
 			Log = logFactory?.CreateLogger(GetType().Name);
 		}
-
-		protected ILoggerFactory LoggerFactory { get; }
 
 		protected IMvxNavigationService NavigationService { get; }
 
@@ -165,31 +162,20 @@ namespace MvvmCross.ViewModels
 	}
 
 	/// <summary>
-	/// Runs a task and hands its exception to the callback instead of the caller.
+	/// Runs a task; its exception is dropped, not thrown to the caller.
 	/// </summary>
-	public class MvxNotifyTask
+	public static class MvxNotifyTask
 	{
-		MvxNotifyTask(Task task)
-		{
-			Task = task;
-		}
+		public static void Create(Func<Task> asyncAction) => _ = Run(asyncAction);
 
-		public Task Task { get; }
-
-		public static MvxNotifyTask Create(Func<Task> asyncAction, Action<Exception> onException = null)
-		{
-			return new MvxNotifyTask(Run(asyncAction, onException));
-		}
-
-		static async Task Run(Func<Task> asyncAction, Action<Exception> onException)
+		static async Task Run(Func<Task> asyncAction)
 		{
 			try
 			{
 				await asyncAction();
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				onException?.Invoke(e);
 			}
 		}
 	}
@@ -220,11 +206,8 @@ namespace MvvmCross.ViewModels
 	{
 		public MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
 		{
-			Application = application;
 			NavigationService = navigationService;
 		}
-
-		protected IMvxApplication Application { get; }
 
 		protected IMvxNavigationService NavigationService { get; }
 

@@ -25,8 +25,7 @@ namespace Mindscape.Raygun4Net
 
         public RaygunIdentifierMessage UserInfo { get; set; }
 
-        /// <summary>LocalApplicationData/TorriRen/raygun.log</summary>
-        public static string LogPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorriRen", "raygun.log");
+        private static string LogPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorriRen", "raygun.log");
 
         /// <summary>The key is not written anywhere.</summary>
         public static RaygunClient Initialize(string apiKey)

@@ -10,9 +10,9 @@ namespace Rg.Plugins.Popup.Contracts
 	{
 		IReadOnlyList<PopupPage> PopupStack { get; }
 
-		Task PushAsync(PopupPage page, bool animate = true);
+		Task PushAsync(PopupPage page);
 
-		Task RemovePageAsync(PopupPage page, bool animate = true);
+		Task RemovePageAsync(PopupPage page);
 	}
 }
 
@@ -28,14 +28,14 @@ namespace Rg.Plugins.Popup.Services
 
 			public IReadOnlyList<PopupPage> PopupStack => _stack;
 
-			public Task PushAsync(PopupPage page, bool animate = true)
+			public Task PushAsync(PopupPage page)
 			{
 				_stack.Add(page);
 				page.SendAppearing();
 				return Task.CompletedTask;
 			}
 
-			public Task RemovePageAsync(PopupPage page, bool animate = true)
+			public Task RemovePageAsync(PopupPage page)
 			{
 				if (_stack.Remove(page))
 					page.SendDisappearing();

@@ -43,7 +43,7 @@ namespace Rg.Plugins.Popup.Pages
 
 namespace Rg.Plugins.Popup.Enums
 {
-	public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
+	public enum MoveAnimationOptions { Center }
 }
 
 namespace Rg.Plugins.Popup.Animations

@@ -5,11 +5,6 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static Application AppContext { get; private set; }
-
-        public static void Init(Application application)
-        {
-            AppContext = application;
-        }
+        public static void Init(Application application) { }
     }
 }

@@ -9,8 +9,7 @@ namespace Xamarin.Essentials.Implementation
 {
     /// <summary>
     /// Preferences in LocalApplicationData/TorriRen/preferences.json, one flat JSON object (strings,
-    /// numbers, true/false), read at construction and written on every change. sharedName is ignored;
-    /// DateTime is stored as DateTime.ToBinary().
+    /// numbers, true/false), read at construction and written on every change.
     /// </summary>
     public class PreferencesImplementation : IPreferences
     {
@@ -47,9 +46,7 @@ namespace Xamarin.Essentials.Implementation
         {
             lock (_lock)
             {
-                if (key == null)
-                    _data.Clear();
-                else if (value == null)
+                if (value == null)
                     _data.Remove(key);
                 else
                     _data[key] = value;
@@ -58,41 +55,16 @@ namespace Xamarin.Essentials.Implementation
             }
         }
 
-        public void Clear() => Write(null, null);
-
-        public void Clear(string sharedName) => Clear();
         public bool ContainsKey(string key) { lock (_lock) return _data.ContainsKey(key); }
-        public bool ContainsKey(string key, string sharedName) => ContainsKey(key);
         public string Get(string key, string defaultValue) => Read(key, defaultValue);
         public bool Get(string key, bool defaultValue) => Read(key, defaultValue);
-        public int Get(string key, int defaultValue) => Read(key, defaultValue);
         public double Get(string key, double defaultValue) => Read(key, defaultValue);
-        public float Get(string key, float defaultValue) => Read(key, defaultValue);
         public long Get(string key, long defaultValue) => Read(key, defaultValue);
-        public string Get(string key, string defaultValue, string sharedName) => Read(key, defaultValue);
-        public bool Get(string key, bool defaultValue, string sharedName) => Read(key, defaultValue);
-        public int Get(string key, int defaultValue, string sharedName) => Read(key, defaultValue);
-        public double Get(string key, double defaultValue, string sharedName) => Read(key, defaultValue);
-        public float Get(string key, float defaultValue, string sharedName) => Read(key, defaultValue);
-        public long Get(string key, long defaultValue, string sharedName) => Read(key, defaultValue);
-        public DateTime Get(string key, DateTime defaultValue) => DateTime.FromBinary(Read(key, defaultValue.ToBinary()));
-        public DateTime Get(string key, DateTime defaultValue, string sharedName) => Get(key, defaultValue);
         public void Remove(string key) => Write(key, null);
-        public void Remove(string key, string sharedName) => Write(key, null);
         public void Set(string key, string value) => Write(key, value);
         public void Set(string key, bool value) => Write(key, value);
-        public void Set(string key, int value) => Write(key, value);
         public void Set(string key, double value) => Write(key, value);
-        public void Set(string key, float value) => Write(key, value);
         public void Set(string key, long value) => Write(key, value);
-        public void Set(string key, string value, string sharedName) => Write(key, value);
-        public void Set(string key, bool value, string sharedName) => Write(key, value);
-        public void Set(string key, int value, string sharedName) => Write(key, value);
-        public void Set(string key, double value, string sharedName) => Write(key, value);
-        public void Set(string key, float value, string sharedName) => Write(key, value);
-        public void Set(string key, long value, string sharedName) => Write(key, value);
-        public void Set(string key, DateTime value) => Write(key, value.ToBinary());
-        public void Set(string key, DateTime value, string sharedName) => Write(key, value.ToBinary());
     }
 
     public class DeviceInfoImplementation : IDeviceInfo

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -19,8 +18,6 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>
         /// Makes Xamarin.Forms usable: platform services bound to the calling thread as the main
         /// thread, the screen of the context, and the renderers of the loaded assemblies.
@@ -33,7 +30,6 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, HeadlessSystemResourcesProvider>();
             DependencyService.Register<IDeserializer, HeadlessDeserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
         }
     }
 }
@@ -123,7 +119,6 @@ namespace Xamarin.Forms.Platform.Android
 
     internal class HeadlessPlatformServices : IPlatformServices
     {
-        private static readonly HttpClient s_http = new HttpClient();
         private readonly Context _context;
         private readonly SynchronizationContext _mainContext = SynchronizationContext.Current;
         private readonly int _mainThreadId = Environment.CurrentManagedThreadId;
@@ -162,26 +157,14 @@ namespace Xamarin.Forms.Platform.Android
 
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
         {
-            switch (size)
-            {
-                case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 12;
-                case NamedSize.Medium: return 16;
-                case NamedSize.Large: return 20;
-                case NamedSize.Caption: return 12;
-                case NamedSize.Body: return 16;
-                case NamedSize.Subtitle: return 16;
-                case NamedSize.Title: return 24;
-                case NamedSize.Header: return 28;
-                default: return 14;
-            }
+            return size == NamedSize.Small ? 12 : size == NamedSize.Medium ? 16 : 14;
         }
 
         public Color GetNamedColor(string name) => Color.Default;
 
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => s_http.GetStreamAsync(uri, cancellationToken);
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => new HeadlessStorage();
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
         /// <summary>No browser on this phone: the request is dropped.</summary>
         public void OpenUriAction(Uri uri)
@@ -275,41 +258,11 @@ namespace Xamarin.Forms.Platform.Android
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
-    /// <summary>Application.Properties are kept for the life of the process.</summary>
+    /// <summary>Application.Properties start empty and are not kept.</summary>
     internal class HeadlessDeserializer : IDeserializer
     {
-        private static IDictionary<string, object> s_properties = new Dictionary<string, object>();
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>());
 
-        public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(s_properties));
-
-        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
-        {
-            s_properties = new Dictionary<string, object>(properties);
-            return Task.CompletedTask;
-        }
-    }
-
-    /// <summary>The app's own storage: a folder under LocalApplicationData/TorriRen.</summary>
-    internal class HeadlessStorage : IIsolatedStorageFile
-    {
-        private static readonly string s_root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorriRen", "forms");
-
-        private static string Full(string path) => Path.Combine(s_root, path);
-
-        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
-
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
-
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
-
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
-            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
-        }
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties) => Task.CompletedTask;
     }
 }

@@ -24,10 +24,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
-        VisualElement Element { get; }
-        AView View { get; }
         void SetElement(VisualElement element);
-        void UpdateLayout();
     }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
@@ -87,14 +84,10 @@ namespace Xamarin.Forms.Platform.Android
 
         public TElement Element { get; private set; }
 
-        VisualElement IVisualElementRenderer.Element => Element;
-
-        AView IVisualElementRenderer.View => this;
-
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
         /// <summary>Follows the element: its property changes reach OnElementPropertyChanged and its bounds reach OnLayout.</summary>
-        public void SetElement(TElement element)
+        void SetElement(TElement element)
         {
             var oldElement = Element;
             Unsubscribe();
@@ -110,7 +103,7 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>Lays this view out at the element's bounds, in pixels.</summary>
-        public void UpdateLayout()
+        void UpdateLayout()
         {
             if (Element == null || Element.Width < 0 || Element.Height < 0)
             {
