@@ -7,7 +7,7 @@ namespace TorriRen.UI
 {
     /// <summary>
     /// The Forms application: its resources hold the styles, colours, fonts and the Not
-    /// converter that every page looks up.
+    /// converter (true to false, anything else to true) that every page looks up.
     /// </summary>
     [Preserve(AllMembers = true)]
     public class FormsApp : Application
@@ -19,7 +19,7 @@ namespace TorriRen.UI
             Resources.MergedDictionaries.Add(new Colors());
             Resources.MergedDictionaries.Add(new Styles());
             Resources.MergedDictionaries.Add(new Fonts());
-            Resources.Add("Not", new NotConverter());
+            Resources.Add("Not", new BooleanTemplatedConverter<bool> { True = false, False = true });
         }
     }
 }
