@@ -265,11 +265,12 @@ namespace TorriRen.Core.Adapters
 
         /// <summary>
         /// Writes defaults rather than removing keys, except for the credentials-check time, whose
-        /// removal makes it read as MinValue. Login, Password, Domains, the usergroups and
+        /// removal makes it read as MinValue. Login, Domains, the usergroups and
         /// MinDurationForTrip are left untouched.
         /// </summary>
         public void RemoveUserInformation()
         {
+            Password = PasswordDefault;
             UserFullName = UserFullNameDefault;
             UserId = UserIdDefault;
             SeldenorDataUsername = SeldenorDataUsernameDefault;

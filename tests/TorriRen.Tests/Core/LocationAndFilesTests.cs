@@ -42,6 +42,7 @@ namespace TorriRen.Tests.Core
 			Assert.Equal(111.19, geo.GetDistanceBetweenPosition(a, b), 2);
 			Assert.Equal(geo.GetDistanceBetweenPosition(a, b) + geo.GetDistanceBetweenPosition(b, c), geo.GetDistanceBetweenPositions(new[] { a, b, c }), 9);
 			Assert.Equal(0, geo.GetDistanceBetweenPositions(new[] { a }));
+			Assert.Equal(0, geo.GetDistanceBetweenPositions(new[] { new GeoPosition(48.4, 11), new GeoPosition(48.4, 11) }));
 			Assert.Throws<ArgumentNullException>(() => geo.GetDistanceBetweenPositions(null));
 
 			Assert.Equal(c, geo.GetCentralPosition(new[] { c }));

@@ -39,7 +39,7 @@ namespace TorriRen.Tests.Core
 		}
 
 		[Fact]
-		public async Task LogOutKeepsCredentialsDomainsAndTripDuration()
+		public async Task LogOutDropsPasswordAndKeepsLoginDomainsAndTripDuration()
 		{
 			var app = CoreApp.Start();
 			var settings = app.Get<ISettingsAdapter>();
@@ -56,7 +56,7 @@ namespace TorriRen.Tests.Core
 			Assert.Equal(DateTime.MinValue, settings.LastCredentialsCheckUtc);
 			Assert.Equal((-1d, true), (settings.TripMapWidth, settings.SyncMeasurementsAutomatically));
 
-			Assert.Equal(("jdoe", "secret", "All"), (settings.Login, settings.Password, settings.UsergroupMaster));
+			Assert.Equal(("jdoe", "", "All"), (settings.Login, settings.Password, settings.UsergroupMaster));
 			Assert.Equal(new[] { "North", "South" }, settings.Domains);
 			Assert.Equal(new[] { "All", "Site" }, settings.Usergroups);
 			Assert.Equal(TimeSpan.FromMinutes(5), settings.MinDurationForTrip);

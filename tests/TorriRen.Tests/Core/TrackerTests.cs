@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using TorriRen.Core.Adapters;
 using TorriRen.Core.Models;
 using TorriRen.Core.Services.Tracker;
 using TorriRen.Core.ViewModels.Tracker;
@@ -82,6 +83,22 @@ namespace TorriRen.Tests.Core
 			Assert.True(person[1].IsFirst && person[4].IsLast);
 			Assert.Equal(TimeSpan.FromHours(3), ((TripItemRuntimeSummaryViewModel)person[0]).Runtime);
 			Assert.Equal(1, (int)app.Http.JsonQuery("/data/trips")["CalculationMode"]);
+		}
+
+		[Fact]
+		public async Task AnEmptyAnswerIsAnErrorAndLeavesNoScreenBusy()
+		{
+			var app = CoreApp.Start(DateTime.UtcNow);
+			app.Http["/data/trips"] = "";
+			Assert.True((await app.Get<ITrackerInfoService>().GetTripsInfoAsync(Guid.NewGuid(), DateTime.Today, TimeSpan.FromMinutes(3))).HasError);
+
+			app.Http["/data/addressresolver"] = @"{""Address"":{""Address"":""Main St 1"",""Zip"":""12345"",""City"":""Springfield""}}";
+			app.Http["/data/trackerauslastung"] = "";
+			app.Ioc.RegisterSingleton<IExtendedUserDialogs>((IExtendedUserDialogs)null);
+			var details = app.Ioc.IoCConstruct<TrackerDetailsViewModel>();
+			details.Prepare(new TrackerListItemViewModel { Name = "Van A" });
+			await details.PostInitialize();
+			Assert.Equal(("Main St 1, 12345 Springfield", null, false), (details.Address, details.Chart, details.IsBusy));
 		}
 	}
 }

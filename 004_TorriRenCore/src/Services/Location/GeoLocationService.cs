@@ -27,9 +27,9 @@ namespace TorriRen.Core.Services.Location
             double longitudeDifferenceRadians = (Math.PI * longitudeDifference / 180.0);
             // Spherical law of cosines, giving an angle in degrees. Multiplying by 60 gives
             // nautical miles, by 1.1515 statute miles, and by 1.609344 kilometres; one degree is
-            // about 111.2 km. Rounding can push the Acos argument slightly above 1 for identical
-            // points, giving NaN.
-            return Math.Acos(Math.Sin(latitude) * Math.Sin(secondLatitude) + Math.Cos(latitude) * Math.Cos(secondLatitude) * Math.Cos(longitudeDifferenceRadians)) * 180.0 / Math.PI * 60.0 * 1.1515 * 1.609344;
+            // about 111.2 km. The Acos argument is capped at 1, which rounding can exceed for
+            // identical points.
+            return Math.Acos(Math.Min(1.0, Math.Sin(latitude) * Math.Sin(secondLatitude) + Math.Cos(latitude) * Math.Cos(secondLatitude) * Math.Cos(longitudeDifferenceRadians))) * 180.0 / Math.PI * 60.0 * 1.1515 * 1.609344;
         }
 
         /// <summary>

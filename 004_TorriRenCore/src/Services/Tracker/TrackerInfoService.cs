@@ -102,9 +102,9 @@ namespace TorriRen.Core.Services.Tracker
                     return null;
                 }
 
-                // No utilisation entries means no chart; callers get null just as they do when the
-                // request fails.
-                if (response.Auslastungens == null || response.Auslastungens.Length == 0)
+                // No answer or no utilisation entries means no chart; callers get null just as they
+                // do when the request fails.
+                if (response?.Auslastungens == null || response.Auslastungens.Length == 0)
                     return null;
 
                 var plotModel = new PlotModel
@@ -178,7 +178,7 @@ namespace TorriRen.Core.Services.Tracker
                 }
 
                 if (response?.StatusCode != 0 || response.Trips == null)
-                    return new ApiClientResponse<IList<TripItemViewModelBase>, string>(response.StatusMessage);
+                    return new ApiClientResponse<IList<TripItemViewModelBase>, string>(response?.StatusMessage);
 
                 var items = new List<TripItemViewModelBase>();
                 foreach (var trip in response.Trips)

@@ -104,8 +104,6 @@ namespace TorriRen.Core.Services.Tracker
 
                     _logger.LogDebug("Obtained position data");
 
-                    _cachedData = posData.PositionDataMobile;
-
                     // Both caches are replaced, not cleared. Old instances are dropped without
                     // Dispose; only CleanUpAsync disposes them.
                     _iconsBase64Cache = new MemoryCache(new MemoryCacheOptions());
@@ -115,9 +113,12 @@ namespace TorriRen.Core.Services.Tracker
                     // user's filter choices. Status filters follow the server's Sort order.
                     _filterConfig = new FilterConfigModel
                     {
-                        TrackerFilter = _cachedData.StatusIcons.OrderBy(si => si.Sort).Select(si => new TrackerFilterModel(si.Id, si.Text, isSelected: true)).ToList(),
-                        GroupFilter = _cachedData.MarkersGroup.Select(mg => new GroupFilterModel(mg, isSelected: true)).ToList()
+                        TrackerFilter = posData.PositionDataMobile.StatusIcons.OrderBy(si => si.Sort).Select(si => new TrackerFilterModel(si.Id, si.Text, isSelected: true)).ToList(),
+                        GroupFilter = posData.PositionDataMobile.MarkersGroup.Select(mg => new GroupFilterModel(mg, isSelected: true)).ToList()
                     };
+                    // Cached only once the filter is built, so data without its icon or group lists
+                    // leaves the previous data and filter in place.
+                    _cachedData = posData.PositionDataMobile;
 
                     return new ApiClientResponse<bool, string>(true);
                 });

@@ -93,9 +93,13 @@ namespace TorriRen.Core.ViewModels.Map
                 return;
             }
 
-            // Filtering runs on a worker thread. An earlier, slower pass can finish last and
-            // overwrite the newer result.
-            Views = await Task.Run(() => _fullListViews.Where(t => t.Apply(filter)).ToList());
+            // Filtering runs on a worker thread. A pass whose filter text has since changed drops
+            // its result, so an earlier, slower pass cannot overwrite the newer one.
+            var views = await Task.Run(() => _fullListViews.Where(t => t.Apply(filter)).ToList());
+            if (filter == Filter)
+            {
+                Views = views;
+            }
         }
     }
 }

@@ -64,16 +64,21 @@ namespace TorriRen.Core.ViewModels.Tracker
 
 		/// <summary>
 		/// The address and the chart load one after the other, so the chart waits for the address
-		/// lookup. An exception skips resetting IsBusy and leaves the screen busy.
+		/// lookup. IsBusy is reset even when either throws.
 		/// </summary>
 		async Task UpdateDetailsAsync()
 		{
 			IsBusy = true;
 
-			Address = await _trackerInfoService.ResolveAddressAsync(Tracker.Position);
-			Chart = await _trackerInfoService.GetTrackerDetailsChartAsync(Tracker.TrackerId);
-
-			IsBusy = false;
+			try
+			{
+				Address = await _trackerInfoService.ResolveAddressAsync(Tracker.Position);
+				Chart = await _trackerInfoService.GetTrackerDetailsChartAsync(Tracker.TrackerId);
+			}
+			finally
+			{
+				IsBusy = false;
+			}
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace TorriRen.Core.ViewModels.Tracker
 
                 this.SetProperty(ref _filter, value);
                 // Fire-and-forget, so a quick run of keystrokes can start several overlapping
-                // filter runs. Whichever finishes last sets Trackers.
+                // filter runs. Only a run for the current text sets Trackers.
                 DoFilterAsync().DiscardTask();
             }
         }
@@ -137,8 +137,12 @@ namespace TorriRen.Core.ViewModels.Tracker
             }
 
             // The matching runs off the UI thread; only the assignment of the result comes back to
-            // this context.
-            Trackers = await Task.Run(() => _fullTrackersList.Where(t => t.Apply(filter)).ToList());
+            // this context, and only while the filter text is still the one matched.
+            var trackers = await Task.Run(() => _fullTrackersList.Where(t => t.Apply(filter)).ToList());
+            if (filter == Filter)
+            {
+                Trackers = trackers;
+            }
         }
 
         private async Task OnItemSelectedAsync(TrackerListItemViewModel item)
