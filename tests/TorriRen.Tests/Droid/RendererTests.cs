@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using Microsoft.Extensions.Logging.Abstractions;
 using Android.Gms.Maps;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Seldenor.CheckBox.Android;
@@ -9,6 +13,7 @@ using TorriRen.Core.ViewModels.UserAuth;
 using TorriRen.Droid.Helpers;
 using TorriRen.Droid.Renderers;
 using TorriRen.Droid.Renderers.GoogleMaps;
+using TorriRen.Raygun;
 using TorriRen.Tests.UI;
 using TorriRen.UI.Pages.Tracker;
 using TorriRen.UI.Pages.UserAuth;
@@ -99,6 +104,61 @@ namespace TorriRen.Tests.Droid
 			view.InfoWindowTapped += (s, m) => tapped = m;
 			map.TapInfoWindow(map.Markers.Single(m => m.Title == "Van A"));
 			Assert.Same(van, tapped);
+		}
+
+		[Fact]
+		public void MapKeepsOnlyTheLatestShapesAndFollowsANewElement()
+		{
+			using var _ = new NoMainLoop();
+			FormsHost.Start();
+			MapPolygon Site(string title) => new MapPolygon { Title = title, Points = new[] { At(47, 9), At(47.1, 9), At(47, 9.1) } };
+			var view = new GoogleMapsView();
+			var renderer = (GoogleMapsViewRenderer)Platform.CreateRendererWithContext(view, new Android.App.Activity());
+			var map = renderer.Control.Map;
+
+			var mainThread = new QueuedPosts();
+			SynchronizationContext.SetSynchronizationContext(mainThread);
+			view.Polygons = new[] { Site("Old") };
+			view.Polygons = new[] { Site("New") };
+			view.Polylines = new[] { new MapPolyline { Points = new[] { At(47, 9), At(47.2, 9.2) } } };
+			view.Polylines = new[] { new MapPolyline { Points = new[] { At(47, 9), At(47.3, 9.3) } } };
+			mainThread.RunAll();
+			SynchronizationContext.SetSynchronizationContext(null);
+			Assert.Single(map.Polygons);
+			Assert.Equal("New", Assert.Single(map.Markers).Title);
+			Assert.Single(map.Polylines);
+
+			var next = new GoogleMapsView { Markers = new[] { new MapMarker { Id = Guid.NewGuid(), Position = At(48, 11), Title = "Van B" } } };
+			((IVisualElementRenderer)renderer).SetElement(next);
+			next.OpenPosition(new CameraMoveRequest(At(48, 11), 12, false));
+			Assert.NotSame(map, renderer.Control.Map);
+			Assert.Equal("Van B", Assert.Single(renderer.Control.Map.Markers).Title);
+			Assert.Equal((48d, 12f), (renderer.Control.Map.CameraPosition.Target.Latitude, renderer.Control.Map.CameraPosition.Zoom));
+		}
+
+		/// <summary>A main thread whose posts wait until RunAll.</summary>
+		sealed class QueuedPosts : SynchronizationContext
+		{
+			readonly Queue<(SendOrPostCallback Callback, object State)> _posts = new Queue<(SendOrPostCallback, object)>();
+
+			public override void Post(SendOrPostCallback d, object state) => _posts.Enqueue((d, state));
+
+			public void RunAll()
+			{
+				while (_posts.TryDequeue(out var post))
+					post.Callback(post.State);
+			}
+		}
+
+		[Fact]
+		public void ReportTagsLeaveTheCallersListAsItIs()
+		{
+			DroidHost.Start();
+			IList<string> tags = new[] { "sync" };
+			new RaygunAdapter(NullLoggerFactory.Instance).Log(new InvalidOperationException("lost"), tags);
+			var log = Path.Combine(Path.GetDirectoryName(AppFixture.PreferencesFile), "raygun.log");
+			Assert.Contains("System.InvalidOperationException: lost\ttags=sync,nonfatal", File.ReadAllLines(log).Last());
+			Assert.Equal(new[] { "sync" }, tags);
 		}
 
 		[Fact]

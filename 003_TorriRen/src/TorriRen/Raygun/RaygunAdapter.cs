@@ -51,10 +51,11 @@ namespace TorriRen.Raygun
 
         public void Log(Exception e, IList<string> tags)
         {
-            // Appends to the caller's list, so the caller sees "nonfatal" afterwards. A read-only
-            // list, such as an array, throws NotSupportedException here.
-            tags.Add("nonfatal");
-            RaygunClient.Current.SendInBackground(e, tags);
+            // Copied like the params overload, so the caller's list, which may be read-only, stays
+            // unchanged.
+            var _tags = tags.ToList();
+            _tags.Add("nonfatal");
+            RaygunClient.Current.SendInBackground(e, _tags);
             _logger.LogDebug("Log: {0}", e.Message);
         }
 

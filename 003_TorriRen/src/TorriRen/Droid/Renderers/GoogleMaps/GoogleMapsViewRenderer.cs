@@ -259,7 +259,8 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
 
             }
 
-            if (e.NewElement != null && Control == null)
+            // A new element after an old one gets a new map view, since the old one was disposed.
+            if (e.NewElement != null && (Control == null || e.OldElement != null))
             {
                 Element.OpenMarkerRequested += Element_OpenMarkerRequested;
                 Element.OpenPositionRequested += Element_OpenPositionRequested;
@@ -487,6 +488,8 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                         .InvokeWidth(AndroidExtensions.DpToPx(2, Context))
                         );
                 }
+                // Lines an earlier callback added after the removal above are removed here.
+                _currentPolylines?.ForEach(polyline => polyline.Remove());
                 _currentPolylines = polylines;
             });
         }
@@ -578,8 +581,10 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                             .SetIcon(BitmapDescriptorFactory.FromBitmap(transparent1x1)));
                     }
                 }
-                // Both arrays are assigned together so polygon tap lookups always see matching
-                // indexes.
+                // Shapes an earlier callback added after the removal above are removed here. Both
+                // arrays are assigned together so polygon tap lookups always see matching indexes.
+                _currentPolygons?.ForEach(polygon => polygon.Remove());
+                _currentPolygonMarkers?.ForEach(polygonMarker => polygonMarker.Remove());
                 _currentPolygons = polygons;
                 _currentPolygonMarkers = polygonMarkers;
             });
