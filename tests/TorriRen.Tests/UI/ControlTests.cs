@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Seldenor.FormsKit;
@@ -21,8 +22,8 @@ namespace TorriRen.Tests.UI
 	[Collection(AppCollection.Name)]
 	public class ControlTests
 	{
-		static string Trip(int type) => $@"{{""TripType"":{type},""StartDateTimeString"":""01.03.2024 08:00:00"",""EndDateTimeString"":""01.03.2024 09:00:00"",
-			""DurationInHours"":1,""RunTimeInHours"":1,""Positions"":[{{""Latitude"":48,""Longitude"":11,""Time"":""01.03.2024 08:00:00""}}]}}";
+		static string Trip(int type, double hours = 1) => $@"{{""TripType"":{type},""StartDateTimeString"":""01.03.2024 08:00:00"",""EndDateTimeString"":""01.03.2024 09:00:00"",
+			""DurationInHours"":{hours},""RunTimeInHours"":{hours},""Positions"":[{{""Latitude"":48,""Longitude"":11,""Time"":""01.03.2024 08:00:00""}}]}}";
 
 		// driving, staying
 		static readonly string Trips = @"{""StatusCode"":0,""Summary"":{""DrivingDurationInHours"":1,""StayingDurationInHours"":1,""Distance"":4,
@@ -136,6 +137,38 @@ namespace TorriRen.Tests.UI
 			Assert.Equal(new[] { typeof(TripSummaryView), typeof(TripFirstItemView), typeof(TripDrivingItemView), typeof(TripStayingItemView),
 					typeof(TripRuntimeSummaryItemView), typeof(TripFirstItemView), typeof(TripRuntimeItemView), typeof(TripStayingItemView) },
 				vehicle.Concat(person).Select(i => ((ViewCell)selector.SelectTemplate(i, null).CreateContent()).View.GetType()));
+		}
+
+		[Fact]
+		public async Task TripRowsCountWholeDaysInTheirHoursAndDrawThinTimelines()
+		{
+			var app = FormsHost.Start();
+			var (_, page) = ShowTrips(app);
+			var selector = (DataTemplateSelector)page.Resources["ListItemTemplateSelector"];
+			app.Http["/data/trips"] = @"{""StatusCode"":0,""Summary"":{""DrivingDurationInHours"":25,""StayingDurationInHours"":28,""RunTimeInHours"":30},
+				""Trips"":[" + Trip(2, 26) + "," + Trip(0, 27) + "," + Trip(1, 29) + "]}";
+			var info = app.Get<ITrackerInfoService>();
+			var rows = (await info.GetTripsInfoAsync(Guid.Empty, DateTime.Today, TimeSpan.Zero)).Data
+				.Concat((await info.GetRuntimeInfoAsync(Guid.Empty, DateTime.Today, TimeSpan.Zero)).Data);
+
+			var texts = new List<string>();
+			foreach (var row in rows)
+			{
+				var view = ((ViewCell)selector.SelectTemplate(row, null).CreateContent()).View;
+				view.BindingContext = row;
+				FormsHost.OnScreen(view);
+				view.Layout(new Rectangle(0, 0, 360, 100));
+				var elements = view.Descendants().ToList();
+				texts.AddRange(elements.OfType<Label>().Select(l => l.FormattedText?.ToString() ?? l.Text));
+				foreach (var line in elements.OfType<BoxView>().Where(b => b.Parent is AbsoluteLayout))
+				{
+					var column = ((AbsoluteLayout)line.Parent).Bounds;
+					Assert.Equal((2, column.Height / 2), (line.Width, line.Height));
+					Assert.Contains(line.Y, new[] { 0, column.Height / 2 });
+				}
+			}
+			foreach (var hours in new[] { 25, 26, 27, 28, 29, 30 })
+				Assert.Contains(texts, t => t.Contains($"{hours} h 00"));
 		}
 
 		[Fact]

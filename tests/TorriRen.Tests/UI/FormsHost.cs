@@ -56,7 +56,7 @@ namespace TorriRen.Tests.UI
 			return page;
 		}
 
-		static void OnScreen(Element element)
+		public static void OnScreen(Element element)
 		{
 			if (element is VisualElement visual)
 				Platform.CreateRendererWithContext(visual, s_activity);

@@ -110,10 +110,10 @@ namespace TorriRen.UI.Pages.Tracker.Trips
                 HeightRequest = SizeImageDefault
             };
 
-            // Width and X are proportional, but a width of 2 is not 0 to 1, so each line is only 2
-            // units wide rather than a fraction of the column.
-            AbsoluteLayout.SetLayoutFlags(_boxViewLineTop, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.HeightProportional);
-            AbsoluteLayout.SetLayoutFlags(_boxViewLineBottom, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.HeightProportional);
+            // Position and height are proportional and the width absolute, so each line is 2 units
+            // wide, as in the other rows.
+            AbsoluteLayout.SetLayoutFlags(_boxViewLineTop, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.HeightProportional);
+            AbsoluteLayout.SetLayoutFlags(_boxViewLineBottom, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.HeightProportional);
 
             AbsoluteLayout.SetLayoutFlags(_image, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 
@@ -202,10 +202,10 @@ namespace TorriRen.UI.Pages.Tracker.Trips
 
                 FontSize = FontSmall
             });
-            // "hh" shows hours within the day only, so a duration of 1 day 2 hours reads as 02.
+            // Whole hours including days, so a duration of 1 day 2 hours reads as 26.
             _labelDuration.FormattedText.Spans.Add(new Span
             {
-                Text = ViewModel.Duration.ToString(@"hh"),
+                Text = ((int)ViewModel.Duration.TotalHours).ToString("00"),
                 FontAttributes = FontAttributes.Bold,
 
                 FontSize = FontDefault
@@ -256,7 +256,7 @@ namespace TorriRen.UI.Pages.Tracker.Trips
             _labelSpeed.FormattedText.Spans.Clear();
             _labelSpeed.FormattedText.Spans.Add(new Span
             {
-                Text = "\uF4D7 ",
+                Text = "\uF3FD ",
                 FontFamily = (OnPlatform<string>)Application.Current.Resources["fontAwesome5"],
                 TextColor = (Color)Application.Current.Resources["ColorAccent"],
 

@@ -67,7 +67,7 @@ namespace TorriRen.UI.Pages.Tracker.Trips
                 HeightRequest = SizeImageDefault
             };
 
-            AbsoluteLayout.SetLayoutFlags(_boxViewLineBottom, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.HeightProportional);
+            AbsoluteLayout.SetLayoutFlags(_boxViewLineBottom, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.HeightProportional);
 
             AbsoluteLayout.SetLayoutFlags(_image, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 

@@ -159,11 +159,11 @@ namespace TorriRen.UI.Pages.Tracker.Trips
                 TextColor = (Color)Application.Current.Resources["ColorAccent"],
                 FontSize = FontSmall
             });
-            // For a TimeSpan, "hh" gives only the two-digit hours component and leaves out whole
-            // days, so 26 h 30 min shows as "02" and "30".
+            // Whole hours including days, two digits at least, so 26 h 30 min shows as "26" and
+            // "30".
             _labelRuntime.FormattedText.Spans.Add(new Span
             {
-                Text = ViewModel.Runtime.ToString(@"hh"),
+                Text = ((int)ViewModel.Runtime.TotalHours).ToString("00"),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = FontDefault
             });

@@ -105,9 +105,9 @@ namespace TorriRen.UI.Pages.Tracker.Trips
 
          // Cleared first so that rebinding replaces the spans instead of appending to them.
          _labelRuntime.FormattedText.Spans.Clear();
-         // "hh" and "mm" are each zero-padded to two digits, for example 1 h 5 min gives "01" and
-         // "05".
-         _labelRuntime.FormattedText.Spans.Add(new Span { Text = this.ViewModel.Runtime.ToString("hh"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
+         // Whole hours and "mm" are each zero-padded to two digits, for example 1 h 5 min gives
+         // "01" and "05", and 25 h gives "25".
+         _labelRuntime.FormattedText.Spans.Add(new Span { Text = ((int)this.ViewModel.Runtime.TotalHours).ToString("00"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
          _labelRuntime.FormattedText.Spans.Add(new Span { Text = " " + this.ViewModel.Resources["TripsPageLabelHour"] + " ", FontSize = FontSmall });
          _labelRuntime.FormattedText.Spans.Add(new Span { Text = this.ViewModel.Runtime.ToString("mm"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
          _labelRuntime.FormattedText.Spans.Add(new Span { Text = " " + this.ViewModel.Resources["TripsPageLabelMinutes"], FontSize = FontSmall });

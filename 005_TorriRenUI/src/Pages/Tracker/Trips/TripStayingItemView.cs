@@ -137,9 +137,9 @@ namespace TorriRen.UI.Pages.Tracker.Trips
             // Cleared first so repeated updates replace the spans instead of appending to them.
             _labelText.FormattedText.Spans.Clear();
             _labelText.FormattedText.Spans.Add(new Span { Text = "\uf017 ", FontFamily = (OnPlatform<string>)Application.Current.Resources["fontAwesome5"], TextColor = (Color)Application.Current.Resources["ColorAccent"], FontSize = FontSmall });
-            // "hh" and "mm" give the hours and minutes components with two digits, so days are not
-            // shown. A stay of 1 day 2 h 5 min reads 02 and 05.
-            _labelText.FormattedText.Spans.Add(new Span { Text = ViewModel.Duration.ToString("hh"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
+            // Whole hours and "mm" give two digits at least, with days counted in the hours. A stay
+            // of 1 day 2 h 5 min reads 26 and 05.
+            _labelText.FormattedText.Spans.Add(new Span { Text = ((int)ViewModel.Duration.TotalHours).ToString("00"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelText.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelHour"]} ", FontSize = FontSmall });
             _labelText.FormattedText.Spans.Add(new Span { Text = ViewModel.Duration.ToString("mm"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelText.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelMinutes"]}{Environment.NewLine}", FontSize = FontSmall });

@@ -109,9 +109,9 @@ namespace TorriRen.UI.Pages.Tracker.Trips
             // Each label is cleared before its spans are rebuilt so a repeated update does not
             // duplicate text.
             _labelDuration.FormattedText.Spans.Clear();
-            // As in the stay row, "hh" is the hours component only, so a 25 h 10 min drive shows
-            // 01 and 10.
-            _labelDuration.FormattedText.Spans.Add(new Span { Text = ViewModel.Duration.ToString("hh"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
+            // As in the stay row, the hours include whole days, so a 25 h 10 min drive shows 25
+            // and 10.
+            _labelDuration.FormattedText.Spans.Add(new Span { Text = ((int)ViewModel.Duration.TotalHours).ToString("00"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelDuration.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelHour"]} ", FontSize = FontSmall });
             _labelDuration.FormattedText.Spans.Add(new Span { Text = ViewModel.Duration.ToString("mm"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelDuration.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelMinutes"]}", FontSize = FontSmall });
@@ -121,7 +121,7 @@ namespace TorriRen.UI.Pages.Tracker.Trips
             _labelDistance.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelKilometers"]}", FontSize = FontSmall });
 
             _labelParkingDuration.FormattedText.Spans.Clear();
-            _labelParkingDuration.FormattedText.Spans.Add(new Span { Text = ViewModel.ParkingDuration.ToString("hh"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
+            _labelParkingDuration.FormattedText.Spans.Add(new Span { Text = ((int)ViewModel.ParkingDuration.TotalHours).ToString("00"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelParkingDuration.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelHour"]} ", FontSize = FontSmall });
             _labelParkingDuration.FormattedText.Spans.Add(new Span { Text = ViewModel.ParkingDuration.ToString("mm"), FontAttributes = FontAttributes.Bold, FontSize = FontDefault });
             _labelParkingDuration.FormattedText.Spans.Add(new Span { Text = $" {ViewModel.Resources["TripsPageLabelMinutes"]}", FontSize = FontSmall });
