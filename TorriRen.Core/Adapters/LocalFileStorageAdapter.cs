@@ -52,15 +52,15 @@ namespace TorriRen.Core.Adapters
                 return Path.Combine(RootDirectory, GetDirectoryName(directory));
             }
 
-            var pathesToCombine = new List<string>(2 + pathElements.Length)
+            var pathsToCombine = new List<string>(2 + pathElements.Length)
             {
                 RootDirectory,
                 GetDirectoryName(directory)
             };
             // Path.Combine discards everything before a rooted element, so an absolute element
             // would leave RootDirectory.
-            pathesToCombine.AddRange(pathElements.Where(pe => pe != null));
-            return Path.Combine(pathesToCombine.ToArray());
+            pathsToCombine.AddRange(pathElements.Where(pe => pe != null));
+            return Path.Combine(pathsToCombine.ToArray());
         }
 
         #endregion

@@ -29,12 +29,12 @@ namespace TorriRen.Core.Localization
             }
         }
 
-        public LocalizedResources(ILocaleAdapter localizeAdapter)
+        public LocalizedResources(ILocaleAdapter localeAdapter)
         {
             // Must name the same embedded resource as AppStrings, or every lookup returns the key.
             _resourceManager = new ResourceManager(ResourceId, typeof(LocalizedResources).GetTypeInfo().Assembly);
             // Culture is captured once here; later culture changes are not seen by this instance.
-            _cultureInfo = localizeAdapter.CurrentCultureInfo;
+            _cultureInfo = localeAdapter.CurrentCultureInfo;
         }
     }
 }

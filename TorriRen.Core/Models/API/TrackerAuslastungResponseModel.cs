@@ -12,11 +12,8 @@ namespace TorriRen.Core.Models.API
         public int StatusCode { get; set; }
         [JsonProperty("StatusMessage")]
         public string StatusMessage { get; set; }
-        /// <summary>
-        /// The plural "Auslastungens" is the property's name only. The wire key is "Auslastungen".
-        /// </summary>
         [JsonProperty("Auslastungen")]
-        public AuslastungenModel[] Auslastungens { get; set; }
+        public AuslastungenModel[] Auslastungen { get; set; }
 
         [MvvmCross.Preserve(AllMembers = true)]
         public class AuslastungenModel

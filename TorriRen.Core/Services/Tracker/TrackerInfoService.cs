@@ -104,7 +104,7 @@ namespace TorriRen.Core.Services.Tracker
 
                 // No answer or no utilisation entries means no chart; callers get null just as they
                 // do when the request fails.
-                if (response?.Auslastungens == null || response.Auslastungens.Length == 0)
+                if (response?.Auslastungen == null || response.Auslastungen.Length == 0)
                     return null;
 
                 var plotModel = new PlotModel
@@ -142,7 +142,7 @@ namespace TorriRen.Core.Services.Tracker
                     IsPanEnabled = false
                 };
 
-                foreach (var item in response.Auslastungens)
+                foreach (var item in response.Auslastungen)
                 {
                     // A category index of -1 makes OxyPlot place each column by its order, so it
                     // lines up with the label added at the same position on the next line.

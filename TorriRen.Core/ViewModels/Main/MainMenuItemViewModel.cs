@@ -85,9 +85,9 @@ namespace TorriRen.Core.ViewModels.Main
         }
 
         public MainMenuItemViewModel(
-            ILocaleAdapter localizeAdapter,
+            ILocaleAdapter localeAdapter,
             IDeviceInfoAdapter deviceInfoAdapter,
-            Types type) : base(localizeAdapter, deviceInfoAdapter)
+            Types type) : base(localeAdapter, deviceInfoAdapter)
         {
             _type = type;
         }

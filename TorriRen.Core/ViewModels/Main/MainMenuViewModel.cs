@@ -28,13 +28,13 @@ namespace TorriRen.Core.ViewModels.Main
         public readonly IList<MainMenuItemViewModel> _menuItems;
 
         public MainMenuViewModel(
-            ILocaleAdapter localizeAdapter,
+            ILocaleAdapter localeAdapter,
             IDeviceInfoAdapter deviceInfoAdapter,
             IExtendedUserDialogs dialogs,
             IMvxNavigationService navigationService,            
             ILoggerFactory loggerFactory,
             ISettingsAdapter settingsAdapter)
-            : base(localizeAdapter, deviceInfoAdapter, dialogs, navigationService, loggerFactory)
+            : base(localeAdapter, deviceInfoAdapter, dialogs, navigationService, loggerFactory)
         {
             _settingsAdapter = settingsAdapter;
             _menuItems = new ObservableCollection<MainMenuItemViewModel>

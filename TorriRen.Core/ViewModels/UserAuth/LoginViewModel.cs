@@ -30,7 +30,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 		string _email;
 		string _password;
-		bool _shoudSaveLogin;
+		bool _shouldSaveLogin;
 
 		/// <summary>
 		/// The async command does not block re-entry; IsLoginEnabled, driven by IsBusy, is what
@@ -39,7 +39,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 		public ICommand LogInCommand => _logInCommand ?? (_logInCommand = new ExtendedMvxAsyncCommand(LogInAsync));
 
 		public ICommand ForgotCommand => _forgotCommand ?? (_forgotCommand = new MvxCommand(
-			async () => await RestorePassordAsync()));
+			async () => await RestorePasswordAsync()));
 
 		public string Login
 		{
@@ -62,10 +62,10 @@ namespace TorriRen.Core.ViewModels.UserAuth
 			}
 		}
 
-		public bool ShoudSaveLogin
+		public bool ShouldSaveLogin
 		{
-			get => _shoudSaveLogin;
-			set => SetProperty(ref _shoudSaveLogin, value);
+			get => _shouldSaveLogin;
+			set => SetProperty(ref _shouldSaveLogin, value);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 			// Saving the login is on by default until saved settings or carried-over data say
 			// otherwise.
-			_shoudSaveLogin = true;
+			_shouldSaveLogin = true;
 		}
 
 		public override void Prepare(CredentialsValidationResult parameter)
@@ -130,7 +130,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 					Log.LogInformation("Restored DevExpress login information");
 					Login = data.Username;
 					Password = data.Password;
-					ShoudSaveLogin = data.SaveLoginInfo;
+					ShouldSaveLogin = data.SaveLoginInfo;
 					DevExpressDomain = data.Domain;
 					LogInCommand.Execute(null);
 				}
@@ -167,7 +167,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 		{
 			Login = _settingsAdapter.Login;
 			Password = _settingsAdapter.Password;
-			ShoudSaveLogin = _settingsAdapter.UsePermanentSettings;
+			ShouldSaveLogin = _settingsAdapter.UsePermanentSettings;
 		}
 
 		/// <summary>
@@ -188,7 +188,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 			IsBusy = true;
 
-			var result = await _userAuthService.LogInAsync(Login, Password, ShoudSaveLogin, Handle_PickDomain);
+			var result = await _userAuthService.LogInAsync(Login, Password, ShouldSaveLogin, Handle_PickDomain);
 
 			// The carried-over domain is dropped whether or not sign-in succeeds, so later
 			// attempts always offer the picker.
@@ -224,7 +224,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 		/// Ignored while sign-in is running; the current login is passed along so the reset screen
 		/// starts filled in.
 		/// </summary>
-		Task RestorePassordAsync()
+		Task RestorePasswordAsync()
 		{
 			if (IsBusy)
 			{

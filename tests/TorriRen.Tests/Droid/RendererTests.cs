@@ -46,14 +46,14 @@ namespace TorriRen.Tests.Droid
 			var page = FormsHost.Show<LoginPage>(vm);
 			var box = ((Grid)((ScrollView)page.Content).Content).Children.OfType<TorriRen.UI.Views.CheckBox>().Single();
 			var native = Assert.IsType<CheckBoxRenderer>(Platform.GetRenderer(box)).Control;
-			Assert.True(vm.ShoudSaveLogin);
+			Assert.True(vm.ShouldSaveLogin);
 			Assert.True(native.Checked);
 
 			native.Toggle();
 			Assert.False(box.IsToggled);
-			Assert.False(vm.ShoudSaveLogin);
+			Assert.False(vm.ShouldSaveLogin);
 
-			vm.ShoudSaveLogin = true;
+			vm.ShouldSaveLogin = true;
 			Assert.True(native.Checked);
 		}
 

@@ -234,9 +234,9 @@ namespace TorriRen.Core.ViewModels.Tracker.Trips
         /// Writes both fields first and raises a single notification, so the map never sees a new
         /// position with a stale line.
         /// </summary>
-        private void SetMapData(GeoPosition desiredPostion, IEnumerable<GeoPosition> desiredLine = null)
+        private void SetMapData(GeoPosition desiredPosition, IEnumerable<GeoPosition> desiredLine = null)
         {
-            _desiredPosition = desiredPostion;
+            _desiredPosition = desiredPosition;
             _desiredLine = desiredLine;
 
             RaisePropertiesChanged(new[] { nameof(DesiredPosition), nameof(DesiredLine) });

@@ -6,7 +6,7 @@ using MvvmCross;
 namespace TorriRen.Core.Helpers
 {
     [Preserve(AllMembers = true)]
-    public static class StringExtentions
+    public static class StringExtensions
     {
         /// <summary>
         /// String.Contains overload that takes a StringComparison parameter.
