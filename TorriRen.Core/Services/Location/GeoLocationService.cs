@@ -21,7 +21,7 @@ namespace TorriRen.Core.Services.Location
         /// <returns>Total distance between two positions in kilometers</returns>
         public double GetDistanceBetweenPosition(GeoPosition first, GeoPosition second)
         {
-            double latitude = Math.PI * first.Latitude / 180.0;
+            double firstLatitude = Math.PI * first.Latitude / 180.0;
             double secondLatitude = Math.PI * second.Latitude / 180.0;
             double longitudeDifference = first.Longitude - second.Longitude;
             double longitudeDifferenceRadians = (Math.PI * longitudeDifference / 180.0);
@@ -29,7 +29,7 @@ namespace TorriRen.Core.Services.Location
             // nautical miles, by 1.1515 statute miles, and by 1.609344 kilometres; one degree is
             // about 111.2 km. The Acos argument is capped at 1, which rounding can exceed for
             // identical points.
-            return Math.Acos(Math.Min(1.0, Math.Sin(latitude) * Math.Sin(secondLatitude) + Math.Cos(latitude) * Math.Cos(secondLatitude) * Math.Cos(longitudeDifferenceRadians))) * 180.0 / Math.PI * 60.0 * 1.1515 * 1.609344;
+            return Math.Acos(Math.Min(1.0, Math.Sin(firstLatitude) * Math.Sin(secondLatitude) + Math.Cos(firstLatitude) * Math.Cos(secondLatitude) * Math.Cos(longitudeDifferenceRadians))) * 180.0 / Math.PI * 60.0 * 1.1515 * 1.609344;
         }
 
         /// <summary>
@@ -40,23 +40,22 @@ namespace TorriRen.Core.Services.Location
         public double GetDistanceBetweenPositions(IList<GeoPosition> geoCoordinates)
         {
             if (geoCoordinates == null)
-                throw new ArgumentNullException("geoCoordinates");
+                throw new ArgumentNullException(nameof(geoCoordinates));
 
             // Fewer than two points make no segment, so the distance is zero.
             if (geoCoordinates.Count == 0 || geoCoordinates.Count == 1)
                 return 0;
 
-            double d = 0.0d;
+            double totalDistance = 0.0d;
             // Sums consecutive legs only. Three points A, B, C give AB + BC, with no closing leg
             // back to A.
             for (int index = 1; index < geoCoordinates.Count; ++index)
             {
                 GeoPosition geoCoordinate1 = geoCoordinates[index - 1];
                 GeoPosition geoCoordinate2 = geoCoordinates[index];
-                double distanceBetweenPosition = GetDistanceBetweenPosition(geoCoordinate2, geoCoordinate1);
-                d += distanceBetweenPosition;
+                totalDistance += GetDistanceBetweenPosition(geoCoordinate2, geoCoordinate1);
             }
-            return d;
+            return totalDistance;
         }
 
         /// <summary>

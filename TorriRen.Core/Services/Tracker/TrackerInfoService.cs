@@ -215,23 +215,23 @@ namespace TorriRen.Core.Services.Tracker
                 if (!items.Any())
                     return new ApiClientResponse<IList<TripItemViewModelBase>, string>(items);
 
-                var summaryViewModel = response.Summary;
-                TripItemViewModelBase summaryModel;
+                var summary = response.Summary;
+                TripItemViewModelBase summaryItem;
                 if (isVehicle)
                 {
-                    summaryModel = new TripItemSummaryViewModel(
+                    summaryItem = new TripItemSummaryViewModel(
                         _localeAdapter,
                         _deviceInfoAdapter,
-                        TimeSpan.FromHours(summaryViewModel.DrivingDurationInHours),
-                        TimeSpan.FromHours(summaryViewModel.StayingDurationInHours),
-                        summaryViewModel.Distance);
+                        TimeSpan.FromHours(summary.DrivingDurationInHours),
+                        TimeSpan.FromHours(summary.StayingDurationInHours),
+                        summary.Distance);
                 }
                 else
                 {
-                    summaryModel = new TripItemRuntimeSummaryViewModel(_localeAdapter,
+                    summaryItem = new TripItemRuntimeSummaryViewModel(_localeAdapter,
                         _deviceInfoAdapter,
-                        TimeSpan.FromHours(summaryViewModel.RunTimeInHours),
-                        summaryViewModel.BatteryPowerEnd);
+                        TimeSpan.FromHours(summary.RunTimeInHours),
+                        summary.BatteryPowerEnd);
                 }
 
                 // A day that opens with driving or runtime gets a leading start-point entry at
@@ -252,7 +252,7 @@ namespace TorriRen.Core.Services.Tracker
                 items.Last().IsLast = true;
 
                 // The summary always sits at index 0, ahead of the entries flagged first and last.
-                items.Insert(0, summaryModel);
+                items.Insert(0, summaryItem);
 
                 return new ApiClientResponse<IList<TripItemViewModelBase>, string>(items);
             });

@@ -244,12 +244,12 @@ namespace TorriRen.Core.Services.Tracker
             {
                 // Each site may contribute several polygons, and all of them carry the site's
                 // title.
-                foreach (var m in site.Polygons)
+                foreach (var polygon in site.Polygons)
                 {
                     yield return new PolygonViewModel(_localeAdapter, _deviceInfoAdapter)
                     {
-                        Id = m.Id,
-                        Points = m.Points.Select(p => new GeoPosition(p.Latitude, p.Longitude)).ToList(),
+                        Id = polygon.Id,
+                        Points = polygon.Points.Select(p => new GeoPosition(p.Latitude, p.Longitude)).ToList(),
                         Title = site.Bezeichnung
                     };
                 }

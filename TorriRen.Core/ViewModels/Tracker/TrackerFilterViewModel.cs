@@ -85,22 +85,22 @@ namespace TorriRen.Core.ViewModels.Tracker
                 // True only when every group row is already on. Example: three rows with one off
                 // gives false, so all three are switched on. When all are on, all are switched
                 // off.
-                var isEnabled = !groupItems.Any(i => !i.IsEnabled);
+                var allEnabled = !groupItems.Any(i => !i.IsEnabled);
 
                 foreach (var i in groupItems)
                 {
-                    i.IsEnabled = !isEnabled;
+                    i.IsEnabled = !allEnabled;
                 }
             }
             else if (item is TrackerFilterHeaderItemViewModel)
             {
                 var filterItems = Filters.OfType<TrackerFilterListViewModel>();
                 // The same all-or-nothing toggle, applied to the type rows.
-                var isEnabled = !filterItems.Any(i => !i.IsEnabled);
+                var allEnabled = !filterItems.Any(i => !i.IsEnabled);
 
                 foreach (var i in filterItems)
                 {
-                    i.IsEnabled = !isEnabled;
+                    i.IsEnabled = !allEnabled;
                 }
             }
             else if (item is TrackerFilterGroupListViewModel filterGroupItem)

@@ -28,7 +28,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 		ICommand _logInCommand;
 		ICommand _forgotCommand;
 
-		string _email;
+		string _login;
 		string _password;
 		bool _shouldSaveLogin;
 
@@ -43,10 +43,10 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 		public string Login
 		{
-			get => _email;
+			get => _login;
 			set
 			{
-				SetProperty(ref _email, value);
+				SetProperty(ref _login, value);
 				// IsLoginEnabled depends on this value, so the view must be told it changed too.
 				RaisePropertyChanged(() => IsLoginEnabled);
 			}

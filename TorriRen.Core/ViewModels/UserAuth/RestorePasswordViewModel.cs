@@ -19,14 +19,14 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 		ICommand _restoreCommand;
 
-		string _email;
+		string _login;
 		
 		public ICommand RestoreCommand => _restoreCommand ?? (_restoreCommand = new ExtendedMvxAsyncCommand(RestoreAsync));
 
 		public string Login
 		{
-			get => _email;
-			set => SetProperty(ref _email, value);
+			get => _login;
+			set => SetProperty(ref _login, value);
 		}
 
 		public RestorePasswordViewModel(
@@ -43,7 +43,7 @@ namespace TorriRen.Core.ViewModels.UserAuth
 
 		public override void Prepare(string parameter)
 		{
-			_email = parameter;
+			_login = parameter;
 		}
 
 		/// <summary>
@@ -59,8 +59,8 @@ namespace TorriRen.Core.ViewModels.UserAuth
 			}
 
 			IsBusy = true;
-			var (authenticated, message) = await _userAuthService.ResetPasswordAsync(Login);
-			if (authenticated)
+			var (success, message) = await _userAuthService.ResetPasswordAsync(Login);
+			if (success)
 			{
 				if (!string.IsNullOrEmpty(message))
 				{
