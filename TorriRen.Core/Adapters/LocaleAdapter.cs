@@ -49,8 +49,7 @@ namespace TorriRen.Core.Adapters
         /// </summary>
         public CultureInfo FindCurrentCultureInfo()
         {
-            var dotnetLanguage = "en";
-            dotnetLanguage = ToDotnetLanguage(_deviceInfoAdapter.DeviceLanguage);
+            var dotnetLanguage = ToDotnetLanguage(_deviceInfoAdapter.DeviceLanguage);
             CultureInfo ci = null;
             try
             {

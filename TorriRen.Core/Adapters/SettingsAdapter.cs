@@ -23,7 +23,7 @@ namespace TorriRen.Core.Adapters
         /// The store is chosen on every access. After the flag is flipped, later reads and writes
         /// go to the other store, and values written earlier are not visible there.
         /// </summary>
-        private IPreferences Preferences => UsePermanentSettings ? _persistentPreferences : _inMemoryPreferences as IPreferences;
+        private IPreferences Preferences => UsePermanentSettings ? _persistentPreferences : _inMemoryPreferences;
 
         /// <summary>
         /// These keys are the stored names, so changing any of them makes previously saved values

@@ -24,8 +24,7 @@ namespace TorriRen.Core.Localization
         {
             get
             {
-                var value = _resourceManager.GetString(key, _cultureInfo);
-                return value ?? key;
+                return _resourceManager.GetString(key, _cultureInfo) ?? key;
             }
         }
 

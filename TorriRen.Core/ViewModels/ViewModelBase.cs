@@ -53,12 +53,12 @@ namespace TorriRen.Core.ViewModels
 		/// navigation helpers then cannot be used.
 		/// </summary>
 		protected ViewModelBase(ILocaleAdapter localeAdapter, IDeviceInfoAdapter deviceInfoAdapter)
-			: this(localeAdapter, deviceInfoAdapter, (IExtendedUserDialogs)null, null, null)
+			: this(localeAdapter, deviceInfoAdapter, null, null, null)
 		{
 		}
 
 		protected ViewModelBase(ILocaleAdapter localeAdapter, IDeviceInfoAdapter deviceInfoAdapter, ILoggerFactory loggerFactory)
-			: this(localeAdapter, deviceInfoAdapter, (IExtendedUserDialogs)null, null, loggerFactory)
+			: this(localeAdapter, deviceInfoAdapter, null, null, loggerFactory)
 		{
 		}
 
@@ -247,8 +247,7 @@ namespace TorriRen.Core.ViewModels
 
 		protected virtual Task<bool> CloseAsync(TResult result)
 		{
-			var vm = (IMvxViewModelResult<TResult>)this;
-			return NavigationService.Close(vm, result);
+			return NavigationService.Close(this, result);
 		}
 	}
 }

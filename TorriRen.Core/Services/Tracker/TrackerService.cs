@@ -344,9 +344,7 @@ namespace TorriRen.Core.Services.Tracker
 
                 try
                 {
-                    byte[] imageBytes = Convert.FromBase64String(icon.Image);
-
-                    return imageBytes;
+                    return Convert.FromBase64String(icon.Image);
                 }
                 catch
                 {

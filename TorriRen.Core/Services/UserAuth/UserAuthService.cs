@@ -103,10 +103,7 @@ namespace TorriRen.Core.Services.UserAuth
                 {
                     // Get SELDENOR usergroup
                     var usergroupResult = await Task.Run(async () =>
-                    {
-                        var value = await _apiService.GetUsergroupAsync(result.Data.AdrNr.ToString(), login, password, userDomain.Name);
-                        return value;
-                    });
+                        await _apiService.GetUsergroupAsync(result.Data.AdrNr.ToString(), login, password, userDomain.Name));
 
                     // Save enough user info to app settings
                     _settingsAdapter.UsePermanentSettings = permanentLogin;
@@ -194,14 +191,11 @@ namespace TorriRen.Core.Services.UserAuth
             {
                 // Get SELDENOR usergroup
                 var usergroupResult = await Task.Run(async () =>
-                {
-                    var value = await _apiService.GetUsergroupAsync(
+                    await _apiService.GetUsergroupAsync(
                         _settingsAdapter.SeldenorAdrNr,
                         _settingsAdapter.Login,
                         _settingsAdapter.Password,
-                        selected);
-                    return value;
-                });
+                        selected));
 
                 // Save new domain and usergroup
                 _settingsAdapter.UpdateDomain(selected, usergroupResult);

@@ -126,9 +126,7 @@ namespace TorriRen.Core.ViewModels.Map
         private async Task OpenMapViewsAsync()
         {
             // Assigned even when null, so a cancelled selection clears the previous map view.
-            var result = await NavigationService.Navigate<MapViewSelectorViewModel, MapViewItemViewModel>();
-
-            SelectedMapView = result;
+            SelectedMapView = await NavigationService.Navigate<MapViewSelectorViewModel, MapViewItemViewModel>();
         }
     }
 }
