@@ -26,7 +26,7 @@ namespace TorriRen.UI.ValueConverters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Only a boxed true yields True; false, null and non-bool values all yield False.
-            if(value is bool sval && sval)
+            if(value is bool boolValue && boolValue)
             {
                 return True;
             }

@@ -13,9 +13,9 @@ namespace TorriRen.UI.ValueConverters
         {
             // Only decimal values are formatted; anything else, including null, shows as an empty
             // string.
-            if (value is decimal sval)
+            if (value is decimal decimalValue)
             {
-                return sval.ToHumanizedString();
+                return decimalValue.ToHumanizedString();
             }
             return string.Empty;
         }

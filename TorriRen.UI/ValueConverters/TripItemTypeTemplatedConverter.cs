@@ -29,8 +29,7 @@ namespace TorriRen.UI.ValueConverters
 
             // Direct unboxing, so a null value throws NullReferenceException and an unrelated
             // boxed type throws InvalidCastException.
-            var val = (TripItemType)value;
-            switch (val)
+            switch ((TripItemType)value)
             {
                 case TripItemType.Driving:
                     return Driving;

@@ -59,8 +59,8 @@ namespace TorriRen.UI.Pages.Main
                 // MainMenuViewModel.
                 var viewModel = (MainMenuViewModel)Flyout.BindingContext;
 
-                if (Detail is NavigationPage currentPage &&
-                    currentPage.CurrentPage is Page page)
+                if (Detail is NavigationPage navigationPage &&
+                    navigationPage.CurrentPage is Page page)
                 {
                     // The menu entry is found by the view model type of the page on top of the
                     // navigation stack.

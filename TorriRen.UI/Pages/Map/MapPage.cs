@@ -167,11 +167,11 @@ namespace TorriRen.UI.Pages.Map {
             if ((this.mapView.Markers == null)) {
                 return;
             }
-            Views.GoogleMaps.MapMarker viewModel = this.mapView.Markers.FirstOrDefault(m => (m.Id == this.ViewModel.SelectedTracker.Id));
-            if ((viewModel == null)) {
+            Views.GoogleMaps.MapMarker marker = this.mapView.Markers.FirstOrDefault(m => (m.Id == this.ViewModel.SelectedTracker.Id));
+            if ((marker == null)) {
                 return;
             }
-            this.mapView.OpenMarker(viewModel);
+            this.mapView.OpenMarker(marker);
         }
     }
 }

@@ -46,9 +46,9 @@ namespace TorriRen.UI.Pages.Tracker
             // once more with null, which the check above ignores.
             listView.SelectedItem = null;
 
-            if (itemViewModel is TrackerFilterItemViewModelBase auxTrackerFilterItemViewModelBase)
+            if (itemViewModel is TrackerFilterItemViewModelBase filterItem)
             {
-                ViewModel.SelectItemCommand.Execute(auxTrackerFilterItemViewModelBase);
+                ViewModel.SelectItemCommand.Execute(filterItem);
             }
         }
     }

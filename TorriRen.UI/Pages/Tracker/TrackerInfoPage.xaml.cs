@@ -30,14 +30,14 @@ namespace TorriRen.UI.Pages.Tracker
             {
                 ViewModel = ViewModel.DetailsViewModel
             };
-            var chartsPage = new TripsPage
+            var tripsPage = new TripsPage
             {
                 ViewModel = ViewModel.TripsViewModel
             };
             
             // The order of adding sets the tab order: details first, then trips.
             Children.Add(detailsPage);
-            Children.Add(chartsPage);
+            Children.Add(tripsPage);
         }
     }
 }

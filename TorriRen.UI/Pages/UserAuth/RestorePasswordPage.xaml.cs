@@ -22,7 +22,7 @@ namespace TorriRen.UI.Pages.UserAuth
         {
             // Leaves 12 units each side on narrow screens and caps the form at 320; width 300
             // gives 276, width 400 gives 320.
-            gridLoginForm.WidthRequest = Math.Min(width - 24, 320);
+            gridRestoreForm.WidthRequest = Math.Min(width - 24, 320);
             base.OnSizeAllocated(width, height);
         }
 

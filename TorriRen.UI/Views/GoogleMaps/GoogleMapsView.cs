@@ -115,9 +115,9 @@ namespace TorriRen.UI.Views.GoogleMaps
         {
             OpenMarkerRequested?.Invoke(this, marker);
         }
-        public void OpenPosition(CameraMoveRequest position)
+        public void OpenPosition(CameraMoveRequest request)
         {
-            OpenPositionRequested?.Invoke(this, position);
+            OpenPositionRequested?.Invoke(this, request);
         }
 
         // Native layer only
@@ -161,10 +161,7 @@ namespace TorriRen.UI.Views.GoogleMaps
             // Share of the full projected height, from 0 to 1, taken up by the latitude span.
             var latFraction = (latRad(maxLatitude) - latRad(minLatitude)) / Math.PI;
 
-            var maxCoord = new GeoPosition(maxLatitude, maxLongitude);
-            var minCoord = new GeoPosition(minLatitude, minLongitude);
-
-            var lngDiff = maxCoord.Longitude - minCoord.Longitude;
+            var lngDiff = maxLongitude - minLongitude;
             // Share of 360 degrees. For example, a 90 degree span gives 0.25, and on a 1024 px
             // wide map that is log2(1024 / 256 / 0.25) = 4.
             var lngFraction = (lngDiff < 0 ? lngDiff + 360 : lngDiff) / 360;
