@@ -7,6 +7,7 @@ using MvvmCross.IoC;
 using MvvmCross.Plugin;
 using MvvmCross.ViewModels;
 using System;
+using TorriRen.Raygun;
 
 namespace NortaLin.Droid
 {
@@ -19,7 +20,7 @@ namespace NortaLin.Droid
         /// Xamarin.Android calls this constructor when it creates the application object from Java,
         /// so removing it breaks startup.
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer) : base(handle, transer) { }
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public override void OnCreate()
         {
@@ -35,7 +36,7 @@ namespace NortaLin.Droid
 
         void InitRaygun()
         {
-            RaygunClient.Initialize("YOUR_RAYGUN_API_KEY").AttachCrashReporting();
+            RaygunClient.Initialize(RaygunAdapter.ApiKey).AttachCrashReporting();
         }
 
         void InitAcrDialogs()

@@ -13,7 +13,7 @@ namespace TorriRen.Droid.Adapters;
 public class DevExpressUpgradeAdapter : IDevExpressUpgradeAdapter
 {
     private readonly ILogger<DevExpressUpgradeAdapter> _logger;
-    private DevExpressAuthModel AuthModel;
+    private DevExpressAuthModel _authModel;
 
     public DevExpressUpgradeAdapter(ILogger<DevExpressUpgradeAdapter> logger)
     {
@@ -24,11 +24,11 @@ public class DevExpressUpgradeAdapter : IDevExpressUpgradeAdapter
     {
         _logger.LogInformation("GetAuthData");
         // Completes synchronously and yields null until SetAuthData has been called.
-        return Task.FromResult(AuthModel);
+        return Task.FromResult(_authModel);
     }
 
     internal void SetAuthData(DevExpressAuthModel authData)
     {
-        AuthModel = authData;
+        _authModel = authData;
     }
 }

@@ -68,7 +68,7 @@ namespace TorriRen.Droid.Renderers
             }
             // Read now, on the caller's thread, so the posted action applies the value that raised
             // this change, not whatever holds when it runs.
-            bool currentIsRefresing = Element.IsRefreshing;
+            bool currentIsRefreshing = Element.IsRefreshing;
 
             // Posting defers the change to the layout's message queue, after any pending layout
             // work.
@@ -78,7 +78,7 @@ namespace TorriRen.Droid.Renderers
                 // and the update is dropped.
                 if (_refreshLayout != null)
                 {
-                    _refreshLayout.Refreshing = currentIsRefresing;
+                    _refreshLayout.Refreshing = currentIsRefreshing;
                 }
             });
         }

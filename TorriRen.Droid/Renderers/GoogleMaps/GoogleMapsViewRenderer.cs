@@ -77,7 +77,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
 
         private ClusterManager _clusterManager = null;
 
-        private GoogleClusterRenderer _cluseterRenderer = null;
+        private GoogleClusterRenderer _clusterRenderer = null;
 
         private bool _isDisposed;
 
@@ -119,7 +119,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                     _clusterManager.ClearItems();
                     _clusterManager.Dispose();
                     _clusterManager = null;
-                    _cluseterRenderer = null;
+                    _clusterRenderer = null;
                 }
             }
 
@@ -228,7 +228,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
         {
             // Keeps the renderer's zoom level current during movement, before the idle event
             // reclusters.
-            _cluseterRenderer?.RefreshZoomLevel();
+            _clusterRenderer?.RefreshZoomLevel();
         }
 
         protected override async void OnElementChanged(ElementChangedEventArgs<GoogleMapsView> e)
@@ -248,7 +248,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                     _clusterManager.ClearItems();
                     _clusterManager.Dispose();
                     _clusterManager = null;
-                    _cluseterRenderer = null;
+                    _clusterRenderer = null;
                 }
 
                 var oldNativeView = Control;
@@ -399,13 +399,13 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
         {
             Control.GetGoogleMap(nativeMap =>
             {
-                if (_cluseterRenderer == null)
+                if (_clusterRenderer == null)
                 {
-                    _log.LogError($"{nameof(Element_OpenMarkerRequested)} called when {nameof(_cluseterRenderer)} is null");
+                    _log.LogError($"{nameof(Element_OpenMarkerRequested)} called when {nameof(_clusterRenderer)} is null");
                     return;
                 }
                 _log.LogDebug($"{nameof(Element_OpenMarkerRequested)}");
-                _cluseterRenderer.LastSelectedMarkerId = e.Id;
+                _clusterRenderer.LastSelectedMarkerId = e.Id;
                 // The selected id is stored first so the renderer can open the matching marker
                 // once the camera reaches MaxZoomLevel and clusters split.
                 Control.Post(() => nativeMap.AnimateCamera(CameraUpdateFactory.NewLatLngZoom(
@@ -592,14 +592,14 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
 
         private void UpdateMarkers(bool invalidateZoomCache = true)
         {
-            var myMap = Control;
+            var control = Control;
 
-            if (myMap == null)
+            if (control == null)
             {
                 return;
             }
 
-            myMap.GetGoogleMap(nativeMap =>
+            control.GetGoogleMap(nativeMap =>
             {
                 var element = Element;
 
@@ -635,7 +635,7 @@ namespace TorriRen.Droid.Renderers.GoogleMaps
                     _clusterManager.SetAnimation(true);
                     _clusterManager.SetOnClusterItemInfoWindowClickListener(this);
                     _clusterManager.SetOnClusterClickListener(this);
-                    _clusterManager.Renderer = _cluseterRenderer = new GoogleClusterRenderer(this.Context, nativeMap, _clusterManager);
+                    _clusterManager.Renderer = _clusterRenderer = new GoogleClusterRenderer(this.Context, nativeMap, _clusterManager);
                 }
                 foreach (var marker in element.Markers)
                 {
