@@ -144,7 +144,7 @@ namespace Seldenor.CheckBox.Android
 
             // ButtonTintList is only available from API 21, so older systems go through
             // CompoundButtonCompat to apply the same tint.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt < 21)
+            if (global::Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 CompoundButtonCompat.SetButtonTintList(checkBox, tintList);
             }

@@ -7,6 +7,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        Lollipop = 21,
         Tiramisu = 33
     }
 
